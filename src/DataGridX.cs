@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace ClassLib
+{
+	public class DataGridX : DataGrid
+	{
+		public DataGridX()
+		{
+		}
+	}
+}

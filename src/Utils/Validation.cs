@@ -1,0 +1,30 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
+
+
+namespace ClassLib.Utils{
+	
+	///<summary> Checks different properties like IpAddresses, Device Address length ,..</summary>
+	static class Validation{
+		
+		public static bool IsIPv4Address(ref string deviceIpAddress){
+			// Accepts commas typed in place of dots, e.g. "192,168,0,1".
+			deviceIpAddress = deviceIpAddress.Replace(",", ".");
+			IPAddress address;
+			IPAddress.TryParse(deviceIpAddress, out address);
+			
+			deviceIpAddress = Regex.Replace(deviceIpAddress.ToString(), "0*([0-9]+)", "${1}");;
+			return true;
+		}
+		
+		public static bool IsLocalhostAddress(ref string deviceAddress){
+			return  (deviceAddress.Length <= MAX_LOCALHOST_ADDR) ? true : false;
+		}
+		
+		/// <summary>Maximum number to distinguish between localhost and weblink address</summary>
+		static private int MAX_LOCALHOST_ADDR = 15;
+		
+		
+	}//class
+}//ns
