@@ -39,7 +39,7 @@ namespace ClassLib
             InitializeComponent();
 
             // INI-Datei Pfad
-            String iniPath = userSession.LocalDeviceName + Resource1.IDS_INI_FILE_LOGTOOL;
+            String iniPath = userSession.LocalDevicePath + Resource1.IDS_INI_FILE_LOGTOOL;
             Profile iniProfile = new Profile();
             iniProfile.filename = iniPath;
 

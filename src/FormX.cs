@@ -80,7 +80,8 @@ namespace ClassLib {
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e) {
-			Profile pf = new Profile();
+			// The same file OnLoad and DefaultPosition read: the one of the form's own assembly.
+			Profile pf = new Profile(this);
 			string stSection = string.Format("{0}.WindowSettings", GetType().Name);
 			pf.WriteValue(stSection, "State", (int)WindowState);
 			// When maximized or minimized, RestoreBounds is saved instead, so the normal-state

@@ -36,11 +36,9 @@ namespace ClassLib
 
 		public int SelectedValue
 		{	get
-			{	if (index < 0)
-					return -1;
-				// The index field is set by the caller and is not the control's own selection; it
-				// must stay within Items.
-				if (Items.Count == 0)
+			{	// The control's own selection; -1 when nothing is selected.
+				int index = SelectedIndex;
+				if (index < 0)
 					return -1;
 				string s = (string)(Items[index]);
 				return mapValues[s];

@@ -95,9 +95,8 @@ namespace ClassLib{
 		/// </summary>
 		public void Close() {
 				if(handle == IntPtr.Zero) return;
-				// The handle is not reset to zero here, so later calls still pass the closed
-				// handle to the native side.
 				OnlineDatabaseClose(handle);
+				handle = IntPtr.Zero;
 		}
 		
 		

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 
@@ -69,8 +71,31 @@ namespace ClassLib
 			e.Graphics.DrawString (text, font, Brushes.Black, rect, format);
 		}
 
+		/// <summary>
+		/// Splits the text into the lines that fit between percentageLeft and percentageRight of the
+		/// margin width, as DrawString places them, measured in that font; lines break between words,
+		/// and a word longer than a line stands on its own line.
+		/// </summary>
 		public string[] SplitLines (PrintPageEventArgs e, int percentageLeft, int percentageRight, string text, Font font)
-		{	return null;
+		{	List<string> lines = new List<string> ();
+			if (text == null)
+				return lines.ToArray ();
+			int width = e.MarginBounds.Width;
+			float widthLine = (width * percentageRight / 100) - (width * percentageLeft / 100);
+			foreach (string paragraph in text.Replace ("\r\n", "\n").Split ('\n'))
+			{	string line = string.Empty;
+				foreach (string word in paragraph.Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{	string candidate = line.Length == 0 ? word : line + " " + word;
+					if (line.Length > 0 && e.Graphics.MeasureString (candidate, font).Width > widthLine)
+					{	lines.Add (line);
+						line = word;
+					}
+					else
+						line = candidate;
+				}
+				lines.Add (line);
+			}
+			return lines.ToArray ();
 		}
 	} // class
 } // namespace

@@ -261,6 +261,7 @@ namespace ClassLib
                     {
                         recentFiles.RemoveAt(i);
                         recentFiles.Insert(0, name);
+                        RecentFileSave();
                     }
                     return;
                 }
@@ -290,11 +291,11 @@ namespace ClassLib
             Profile profile = new Profile(tFormMain);
             string section = string.Format("{0}.RecentFiles", GetType().Name);
 
-            int count = Math.Min(recentCount, recentFiles.Count);
-            for (int i = 0; i < count; i++)
+            // Every entry is written, an empty one past the end of the list, so no old entry stays.
+            for (int i = 0; i < recentCount; i++)
             {
                 string stKey = string.Format("File{0}", i + 1);
-                profile.WriteValue(section, stKey, recentFiles[i]);
+                profile.WriteValue(section, stKey, i < recentFiles.Count ? recentFiles[i] : "");
             }
         }
 

@@ -92,8 +92,8 @@ namespace ClassLib
 
 		public IntPtr GetPointer(int offset)
 		{
-			// Requires a 32-bit address, since ToInt32 cannot hold a larger one.
-			IntPtr Result = (IntPtr)(data.ToInt32() + offset);
+			// The address is taken as 64 bits, so it is not cut on a 64-bit process.
+			IntPtr Result = (IntPtr)(data.ToInt64() + offset);
 			return Result;
 		}
 		public bool Write(byte[] data, int offset, int count)

@@ -555,7 +555,7 @@ namespace ClassLib
                         i,
                         m_bVisibleAnalog[i] ? (int)1 : (int)0,
                         m_stNameAnalog[i],
-                        m_tColorAnalog[i].ToArgb(),
+                        ColorTranslator.ToWin32(m_tColorAnalog[i]),
                         m_fAnalogMin[i],
                         m_fAnalogMax[i]);
                 }
@@ -566,7 +566,7 @@ namespace ClassLib
                         i,
                         m_bVisibleDigital[i] ? (int)1 : (int)0,
                         m_stNameDigital[i],
-                        m_tColorDigital[i].ToArgb());
+                        ColorTranslator.ToWin32(m_tColorDigital[i]));
                 }
             }
 

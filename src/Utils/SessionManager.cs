@@ -66,19 +66,7 @@ namespace ClassLib.Utils{
 		
 		/// <summary> Removes one user session</summary>
 		public void RemoveUserSession(UserSession tmpUS){
-			bool exists = false;
-			
-			foreach(UserSession us in UserSessions){
-				if(us.DeviceAddress.Equals(tmpUS.DeviceAddress) && us.Username.Equals(tmpUS.Username) && us.LocalDeviceName.Equals(tmpUS.LocalDeviceName)){
-					exists = true;
-					break;
-				}
-			}
-			
-			// Remove uses struct equality over every field, so a match on the three keys removes
-			// nothing if another field, such as the password, differs.
-			if(exists)
-				UserSessions.Remove(tmpUS);
+			UserSessions.RemoveAll(us => us.DeviceAddress.Equals(tmpUS.DeviceAddress) && us.Username.Equals(tmpUS.Username) && us.LocalDeviceName.Equals(tmpUS.LocalDeviceName));
 		}
 		
 		/// <summary> Checks wether the current user session is existent </summary>
