@@ -90,6 +90,7 @@ public class OnlineClientTests
         modbus.Connect();
         int channel = modbus.Open(4, 9600, 0, 8, 1, 3, 1000);
         modbus.WriteInt(channel, 17, 20, (short)100);
+        online.Stop();
         Assert.Equal(-31500f, online.GetItemData(item));
         online.Start();
         Assert.Equal(51.5f, online.GetItemData(item));
@@ -133,6 +134,7 @@ public class OnlineClientTests
         {
             Thread.CurrentThread.CurrentCulture = culture;
             online.RemoveAll();
+            online.Stop();
             online.Disconnect();
         }
     }
