@@ -237,13 +237,18 @@ typedef struct {
     size_t size;                        /* mapping: bytes of data */
 } shared_t;
 
-typedef struct {
+typedef struct handle {
     int kind;
     int fd;
     size_t length;
     shared_t *obj;
     char name[256];
+    struct handle *next;
 } handle_t;
+
+/* The handles this process holds; at its exit they are closed, as Windows does. */
+static handle_t *handles;
+static pthread_mutex_t handles_lock = PTHREAD_MUTEX_INITIALIZER;
 
 static void shared_name(char *out, int kind, const char *name)
 {
@@ -325,6 +330,10 @@ static handle_t *object(int kind, const char *name, int create, const shared_t *
         o->refs++;
         pthread_mutex_unlock(&o->lock);
     }
+    pthread_mutex_lock(&handles_lock);
+    h->next = handles;
+    handles = h;
+    pthread_mutex_unlock(&handles_lock);
     return h;
 
 fail:
@@ -340,6 +349,13 @@ int CloseHandle(handle_t *h)
 {
     if (!h)
         return 0;
+    pthread_mutex_lock(&handles_lock);
+    handle_t **p = &handles;
+    while (*p && *p != h)
+        p = &(*p)->next;
+    if (*p)
+        *p = h->next;
+    pthread_mutex_unlock(&handles_lock);
     pthread_mutex_lock(&h->obj->lock);
     int last = --h->obj->refs == 0;
     pthread_mutex_unlock(&h->obj->lock);
@@ -349,6 +365,18 @@ int CloseHandle(handle_t *h)
         shm_unlink(h->name);
     free(h);
     return 1;
+}
+
+/* Drops this process's references; the memory stays mapped for threads still running. */
+__attribute__((destructor)) static void close_all(void)
+{
+    for (handle_t *h = handles; h; h = h->next) {
+        pthread_mutex_lock(&h->obj->lock);
+        int last = --h->obj->refs == 0;
+        pthread_mutex_unlock(&h->obj->lock);
+        if (last && h->name[0])
+            shm_unlink(h->name);
+    }
 }
 
 /* ---------------- file mappings */
