@@ -163,7 +163,23 @@ public static class UI
 
     public static object Field(object target, string field)
     {
-        return target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(target);
+        for (Type type = target.GetType(); ; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+            if (info != null)
+                return info.GetValue(target);
+        }
+    }
+
+    /// <summary>An answer that types the path into Mono's file dialog and presses Open or Save.</summary>
+    public static Action<Form> ChooseFile(string path)
+    {
+        return form =>
+        {
+            object dialog = Field(form, "owner");
+            ((ComboBox)Field(dialog, "fileNameComboBox")).Text = path;
+            ((Button)Field(dialog, "openSaveButton")).PerformClick();
+        };
     }
 }
 

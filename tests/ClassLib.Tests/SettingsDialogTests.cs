@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using ClassLib;
 using Xunit;
@@ -39,6 +41,33 @@ public class TrendSettingsTests
         Assert.Equal(2, data.m_iScaleLeft);
         Assert.Equal(-1, data.m_iScaleRight);
         Assert.True(data.m_bAbsTime);
+    }
+
+    /// <summary>An answer that picks the colour in Mono's colour dialog and presses its OK button.</summary>
+    static System.Action<Form> Pick(Color color)
+    {
+        return form =>
+        {
+            object owner = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            ((Panel)UI.Field(owner, "selectedColorPanel")).BackColor = color;
+            ((Button)UI.Field(owner, "okButton")).PerformClick();
+        };
+    }
+
+    [Fact]
+    public void ColourCellOpensTheColourDialogAndKeepsTheChoice()
+    {
+        TrendMemory data = new TrendMemory();
+        DataGridViewX grid, config;
+        Color chosen = Color.FromArgb(255, 10, 200, 30);
+        using (RennedorTrendSettings dialog = Show(data, out grid, out config))
+        {
+            UI.Modal(() => UI.Call(dialog, "dataGridSettings_CellClick", grid, new DataGridViewCellEventArgs(3, 4)), Pick(chosen));
+            Assert.Equal(chosen.ToArgb().ToString(), grid.GetCellText(4, "Colour"));
+            Assert.Equal(chosen, grid.Rows[4].Cells["Colour"].Style.BackColor);
+            UI.Find<Button>(dialog, "keyOk").PerformClick();
+        }
+        Assert.Equal(chosen.ToArgb(), data.m_tColorDigital[1].ToArgb());
     }
 
     [Fact]

@@ -156,12 +156,14 @@ public class TrendFormTests
     [Fact]
     public void OpensAnExportedLoggerFile()
     {
-        string path = Trend.Export(Path.Combine(TestEnvironment.NewFolder(), "log.csv"));
+        string folder = TestEnvironment.NewFolder();
+        string path = Trend.Export(Path.Combine(folder, "log.csv"));
         TrendForm form = Trend.Open();
         try
         {
             Assert.Equal("Trend Viewer", form.Text);
-            Trend.OpenFile(form, path);
+            Assert.Empty(UI.Modal(UI.Item(form, "OptionLoadLogfileToolStripMenuItem").PerformClick, UI.ChooseFile(path)));
+            UI.Pump(50);
             Assert.Equal("Trend Viewer - log.csv", form.Text);
             Assert.Equal("File: " + path, UI.Item(form, "toolStripStatusLabelOpenedFile").Text);
             Assert.Contains("(SN: Test logger)", UI.Item(form, "toolStripStatusLabelDeviceName").Text);
@@ -175,6 +177,13 @@ public class TrendFormTests
             });
             Assert.Equal(new[] { "a1: Analog 1", "a2: Analog 2", "a3: Analog 3", "d1: Digital 1", "d2: Digital 2" }, names);
             Assert.Equal("3", samples[1]);
+
+            string exported = Path.Combine(folder, "exported.lbi");
+            Assert.Empty(UI.Modal(UI.Item(form, "OptionSaveLogfileToolStripMenuItem").PerformClick, UI.ChooseFile(exported)));
+            Assert.Equal(File.ReadAllLines(path).Skip(1), File.ReadAllLines(exported).Skip(1));
+            Assert.Empty(UI.Modal(UI.Item(form, "toolStripButtonImport").PerformClick, UI.ChooseFile(exported)));
+            UI.Pump(50);
+            Assert.Equal("Trend Viewer - exported.lbi", form.Text);
         }
         finally
         {
@@ -244,7 +253,7 @@ public class TrendFormTests
         TrendForm form = Trend.Open();
         try
         {
-            Trend.OpenFile(form, path);
+            UI.Modal(UI.Item(form, "OptionLoadLogfileToolStripMenuItem").PerformClick, UI.ChooseFile(path));
             RennedorTextDialog window = Application.OpenForms.OfType<RennedorTextDialog>().Single();
             Assert.Equal(path, window.Text);
             Assert.Equal("first line\nsecond line", UI.Find<RichTextBox>(window, "richTextBox").Text);
