@@ -2,9 +2,31 @@
 #ifndef STUBS_COMMON_H
 #define STUBS_COMMON_H
 
+#include <locale.h>
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
+
+/* The C locale for numbers, whatever the process uses: for uselocale() around number text. */
+static inline locale_t c_numbers(void)
+{
+    static locale_t c;
+    if (!c)
+        c = newlocale(LC_NUMERIC_MASK, "C", (locale_t)0);
+    return c;
+}
+
+/* Moves the time on by that many milliseconds. */
+static inline void add_milliseconds(struct timespec *t, unsigned long milliseconds)
+{
+    t->tv_sec += (time_t)(milliseconds / 1000);
+    t->tv_nsec += (long)(milliseconds % 1000) * 1000000L;
+    if (t->tv_nsec >= 1000000000L) {
+        t->tv_sec++;
+        t->tv_nsec -= 1000000000L;
+    }
+}
 
 /* A copy of a Windows path with '\' turned into '/'; free() it. */
 static inline char *unix_path(const char *path)

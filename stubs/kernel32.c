@@ -606,12 +606,7 @@ uint32_t WaitForSingleObject(handle_t *h, uint32_t milliseconds)
         return WAIT_FAILED;
     struct timespec deadline;
     clock_gettime(CLOCK_MONOTONIC, &deadline);
-    deadline.tv_sec += milliseconds / 1000;
-    deadline.tv_nsec += (long)(milliseconds % 1000) * 1000000L;
-    if (deadline.tv_nsec >= 1000000000L) {
-        deadline.tv_sec++;
-        deadline.tv_nsec -= 1000000000L;
-    }
+    add_milliseconds(&deadline, milliseconds);
     shared_t *o = h->obj;
     uint32_t result = WAIT_OBJECT_0;
     pthread_mutex_lock(&o->lock);

@@ -9,7 +9,6 @@
  * - Mailbox: the online server's command protocol (see command()).
  */
 #define _GNU_SOURCE
-#include <locale.h>
 #include <pthread.h>
 #include <stdio.h>
 #include <strings.h>
@@ -495,12 +494,9 @@ int MailboxClientCommand(mailbox_t *m, const uint16_t *request, char *response, 
 {
     if (!m || !request || !response)
         return 0;
-    static locale_t c_numbers;
-    if (!c_numbers)
-        c_numbers = newlocale(LC_NUMERIC_MASK, "C", (locale_t)0);
     char *text = utf8_from_utf16(request);
     pthread_mutex_lock(&lock);
-    locale_t old = uselocale(c_numbers);
+    locale_t old = uselocale(c_numbers());
     command(text, response, m->size / 2 > 1 ? m->size / 2 : 1);
     uselocale(old);
     pthread_mutex_unlock(&lock);

@@ -8,7 +8,6 @@
  *   V;item;time in .NET ticks;value
  */
 #define _GNU_SOURCE
-#include <locale.h>
 #include <stdarg.h>
 #include <stdio.h>
 #include <time.h>
@@ -28,14 +27,6 @@ typedef struct {
 } store_t;
 
 static char *default_path; /* the store last created or opened in this process */
-
-static locale_t numbers(void)
-{
-    static locale_t c;
-    if (!c)
-        c = newlocale(LC_NUMERIC_MASK, "C", (locale_t)0);
-    return c;
-}
 
 static int find_item(const store_t *s, int ident)
 {
@@ -70,6 +61,16 @@ static const char *field(const char *line, int n)
     return line ? line : "";
 }
 
+/* Takes one record of the store file into s: an item's name, or a value's time. */
+static void read_record(store_t *s, char *line)
+{
+    line[strcspn(line, "\r\n")] = 0;
+    if (line[0] == 'I')
+        add_item(s, atoi(field(line, 1)), field(line, 8));
+    else if (line[0] == 'V')
+        add_value(s, strtoll(field(line, 2), NULL, 10));
+}
+
 /* Reads the store file at path (UTF-8, '/' separators); NULL when there is none. */
 static store_t *load(const char *path)
 {
@@ -80,14 +81,9 @@ static store_t *load(const char *path)
     s->path = strdup(path);
     char *line = NULL;
     size_t size = 0;
-    locale_t old = uselocale(numbers());
-    while (getline(&line, &size, f) >= 0) {
-        line[strcspn(line, "\r\n")] = 0;
-        if (line[0] == 'I')
-            add_item(s, atoi(field(line, 1)), field(line, 8));
-        else if (line[0] == 'V')
-            add_value(s, strtoll(field(line, 2), NULL, 10));
-    }
+    locale_t old = uselocale(c_numbers());
+    while (getline(&line, &size, f) >= 0)
+        read_record(s, line);
     uselocale(old);
     free(line);
     fclose(f);
@@ -104,7 +100,7 @@ static int append(store_t *s, const char *format, ...)
         return 0;
     va_list args;
     va_start(args, format);
-    locale_t old = uselocale(numbers());
+    locale_t old = uselocale(c_numbers());
     vfprintf(f, format, args);
     uselocale(old);
     va_end(args);
@@ -232,19 +228,18 @@ int OnlineDatabaseAddValue(store_t *s, int item, long long ticks, float value)
 int OnlineDatabaseExportAscii(const uint16_t *input, const uint16_t *output)
 {
     char *in = store_path(input), *out = store_path(output);
-    char *keep = default_path ? strdup(default_path) : NULL;
-    store_t *s = load(in);
-    free(default_path);
-    default_path = keep;
-    FILE *r = s ? fopen(in, "r") : NULL;
+    FILE *r = fopen(in, "r");
     FILE *w = r ? fopen(out, "w") : NULL;
     free(in);
     free(out);
     int ok = w != NULL;
+    /* One pass: the store file holds each item before its values. */
+    store_t *s = calloc(1, sizeof *s);
     char *line = NULL;
     size_t size = 0;
-    locale_t old = uselocale(numbers());
+    locale_t old = uselocale(c_numbers());
     while (w && getline(&line, &size, r) >= 0) {
+        read_record(s, line);
         if (line[0] != 'V')
             continue;
         int i = find_item(s, atoi(field(line, 1)));
@@ -254,7 +249,7 @@ int OnlineDatabaseExportAscii(const uint16_t *input, const uint16_t *output)
         char stamp[32];
         gmtime_r(&seconds, &tm);
         strftime(stamp, sizeof stamp, "%Y-%m-%d %H:%M:%S", &tm);
-        fprintf(w, "%s.%03lld;%s;%s", stamp, (ticks / 10000LL) % 1000LL, i >= 0 ? s->items[i].name : "",
+        fprintf(w, "%s.%03lld;%s;%s\n", stamp, (ticks / 10000LL) % 1000LL, i >= 0 ? s->items[i].name : "",
                 field(line, 3));
     }
     uselocale(old);

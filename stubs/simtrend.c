@@ -14,7 +14,6 @@
  */
 #define _GNU_SOURCE
 #include <errno.h>
-#include <locale.h>
 #include <stdio.h>
 #include <sys/stat.h>
 #include "common.h"
@@ -245,15 +244,6 @@ static int open_error(const char *path)
     return code;
 }
 
-/* The C locale for numbers, whatever the process uses. */
-static locale_t numbers(void)
-{
-    static locale_t c;
-    if (!c)
-        c = newlocale(LC_NUMERIC_MASK, "C", (locale_t)0);
-    return c;
-}
-
 static int export_file(const char *file, const char *first)
 {
     if (trend.count == 0)
@@ -265,7 +255,7 @@ static int export_file(const char *file, const char *first)
     if (!f)
         return code;
 
-    locale_t old = uselocale(numbers());
+    locale_t old = uselocale(c_numbers());
     size_t n = strcspn(first, "\r\n");
     fprintf(f, "%.*s\nTime", (int)n, first);
     for (int i = 0; i < trend.analog; i++)
@@ -333,7 +323,7 @@ int SimTrendImport(const char *file)
     long long first = 0;
     sample_t *samples = NULL;
     int count = 0, capacity = 0;
-    locale_t old = uselocale(numbers());
+    locale_t old = uselocale(c_numbers());
 
     code = -1;
     if (getline(&name, &size, f) < 0 || (size = 0, getline(&names, &size, f)) < 0 ||

@@ -8,6 +8,7 @@
 #include <pthread.h>
 #include <stdlib.h>
 #include <time.h>
+#include "common.h"
 
 #define TIME_PERIODIC 1
 #define TIMERR_NOERROR 0
@@ -57,12 +58,7 @@ static void *timer_thread(void *arg)
     struct timespec next;
     clock_gettime(CLOCK_MONOTONIC, &next);
     do {
-        next.tv_sec += t->delay / 1000;
-        next.tv_nsec += (long)(t->delay % 1000) * 1000000L;
-        if (next.tv_nsec >= 1000000000L) {
-            next.tv_sec++;
-            next.tv_nsec -= 1000000000L;
-        }
+        add_milliseconds(&next, (unsigned long)t->delay);
         while (clock_nanosleep(CLOCK_MONOTONIC, TIMER_ABSTIME, &next, NULL) == EINTR)
             ;
         pthread_mutex_lock(&t->running);
