@@ -243,6 +243,7 @@ typedef struct handle {
     size_t length;
     shared_t *obj;
     char name[256];
+    int uses; /* CloseHandle's one, and one for each wait under way */
     struct handle *next;
 } handle_t;
 
@@ -266,6 +267,7 @@ static handle_t *object(int kind, const char *name, int create, const shared_t *
     int fresh = 0, fd = -1;
     handle_t *h = calloc(1, sizeof *h);
     h->kind = kind;
+    h->uses = 1;
     if (!name || !*name) {
         if (!create)
             goto fail;
@@ -345,6 +347,17 @@ fail:
     return NULL;
 }
 
+/* Unmaps the object once neither CloseHandle nor a wait uses the handle any more. */
+static void release_handle(handle_t *h)
+{
+    if (__sync_sub_and_fetch(&h->uses, 1) == 0) {
+        munmap(h->obj, h->length);
+        close(h->fd);
+        free(h);
+    }
+}
+
+/* A wait under way on another thread keeps the object, as on Windows. */
 int CloseHandle(handle_t *h)
 {
     if (!h)
@@ -359,11 +372,9 @@ int CloseHandle(handle_t *h)
     pthread_mutex_lock(&h->obj->lock);
     int last = --h->obj->refs == 0;
     pthread_mutex_unlock(&h->obj->lock);
-    munmap(h->obj, h->length);
-    close(h->fd);
     if (last && h->name[0])
         shm_unlink(h->name);
-    free(h);
+    release_handle(h);
     return 1;
 }
 
@@ -604,6 +615,7 @@ uint32_t WaitForSingleObject(handle_t *h, uint32_t milliseconds)
 {
     if (!h || h->kind == KIND_MAPPING)
         return WAIT_FAILED;
+    __sync_add_and_fetch(&h->uses, 1);
     struct timespec deadline;
     clock_gettime(CLOCK_MONOTONIC, &deadline);
     add_milliseconds(&deadline, milliseconds);
@@ -619,6 +631,7 @@ uint32_t WaitForSingleObject(handle_t *h, uint32_t milliseconds)
         }
     }
     pthread_mutex_unlock(&o->lock);
+    release_handle(h);
     return result;
 }
 
