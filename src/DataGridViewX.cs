@@ -86,6 +86,7 @@ namespace ClassLib
 		public void SetCellText(int row, string column, string text)
 		{
 			Rows[row].Cells[column].Value = text;
+			if (Rows[row].Cells[column].IsInEditMode) RefreshEdit();
 		}
 
 		public string GetCellText(int row, string column)

@@ -19,11 +19,14 @@ public class TrendSettingsTests
     public void OkWritesTheEditsIntoTheTrendData()
     {
         TrendMemory data = new TrendMemory();
+        string first = data.m_stNameAnalog[0];
         DataGridViewX grid, config;
         using (RennedorTrendSettings dialog = Show(data, out grid, out config))
         {
             Assert.Equal(5, config.Rows.Count);
             Assert.Equal(5, grid.Rows.Count);
+            Assert.Equal("Cycle", config.GetCellText(0, "Setting"));
+            Assert.Equal("a1: " + first, grid.GetCellText(0, "Name"));
             grid.SetCellText(1, "Title", "Pressure");
             grid.SetCellCheck(1, "Visible", false);
             grid.SetCellText(1, "Min", "-5");
@@ -34,6 +37,7 @@ public class TrendSettingsTests
             UI.Find<Button>(dialog, "keyOk").PerformClick();
             Assert.Equal(DialogResult.OK, dialog.DialogResult);
         }
+        Assert.Equal(first, data.m_stNameAnalog[0]);
         Assert.Equal("Pressure", data.m_stNameAnalog[1]);
         Assert.False(data.m_bVisibleAnalog[1]);
         Assert.Equal(-5f, data.m_fAnalogMin[1]);
