@@ -20,9 +20,9 @@ namespace ClassLib
 
         /// <summary>
         /// Writes the copy beside the file, the two-letter name of the current UI culture added to
-        /// its name (log.csv gives log.de.csv). The header is the first line that holds one of the
-        /// terms; each term in it is replaced by its text in that language. A missing file, or one
-        /// whose content is not text, exports nothing.
+        /// its name (log.csv gives log.de.csv). The header is the first line whose first column is
+        /// the time column's title; each term in it is replaced by its text in that language. A
+        /// missing file, or one whose content is not text, exports nothing.
         /// </summary>
         public static void TranslateAndExportFile(string file)
         {
@@ -40,12 +40,13 @@ namespace ClassLib
                 translation[english] = Resource1.ResourceManager.GetString(term, culture);
                 pattern.Add(Regex.Escape(english));
             }
+            string time = Resource1.ResourceManager.GetString(loggerTerms[0], CultureInfo.InvariantCulture);
             Regex words = new Regex(@"\b(" + string.Join("|", pattern.ToArray()) + @")\b");
 
             List<string> lines = new List<string>(File.ReadAllLines(file));
             for (int i = 0; i < lines.Count; i++)
             {
-                if (words.IsMatch(lines[i]))
+                if (lines[i].Split(';')[0] == time)
                 {
                     lines[i] = words.Replace(lines[i], m => translation[m.Value]);
                     break;

@@ -200,10 +200,14 @@ public class TrendFormTests
         {
             ToolStripItem copy = UI.Item(form, "OptionCopyToClipboardToolStripMenuItem");
             ToolStripMenuItem cursor = (ToolStripMenuItem)UI.Item(form, "OptionActivateCursorToolStripMenuItem");
+            ToolStripItem connect = UI.Item(form, "OptionConnectToolStripMenuItem");
+            ToolStripItem import = UI.Item(form, "toolStripButtonImportBin");
             Assert.False(copy.Enabled);
+            Assert.False(connect.Enabled || import.Enabled);
 
             Trend.OpenFile(form, path);
             Assert.True(copy.Enabled);
+            Assert.False(connect.Enabled || import.Enabled);
             copy.PerformClick();
             UI.Item(form, "OptionResetZoomToolStripMenuItem").PerformClick();
             cursor.PerformClick();
@@ -303,20 +307,22 @@ public class LanguageTests
     public void OpeningALoggerFileWritesACopyInTheChosenLanguage()
     {
         string folder = TestEnvironment.NewFolder();
-        string path = Trend.Export(Path.Combine(folder, "log.csv"));
+        string path = Trend.Export(Path.Combine(folder, "log.csv"), "Digital inputs rig 3, Time in ms\n");
         TrendForm form = Trend.Open();
         try
         {
             UI.Item(form, "germanToolStripMenuItem").PerformClick();
             Trend.OpenFile(form, path);
             string[] german = File.ReadAllLines(Path.Combine(folder, "log.de.csv"));
+            Assert.Equal("Digital inputs rig 3, Time in ms", german[0]);
             Assert.Equal("Zeit;Analog 1;Analog 2;Analog 3;Digital 1;Digital 2", german[1]);
             Assert.Equal(File.ReadAllLines(path).Skip(2), german.Skip(2));
 
             UI.Item(form, "frenchToolStripMenuItem").PerformClick();
             Trend.OpenFile(form, path);
-            Assert.Equal("Temps;Analogique 1;Analogique 2;Analogique 3;Numérique 1;Numérique 2",
-                File.ReadAllLines(Path.Combine(folder, "log.fr.csv"))[1]);
+            string[] french = File.ReadAllLines(Path.Combine(folder, "log.fr.csv"));
+            Assert.Equal("Digital inputs rig 3, Time in ms", french[0]);
+            Assert.Equal("Temps;Analogique 1;Analogique 2;Analogique 3;Numérique 1;Numérique 2", french[1]);
 
             UI.Item(form, "englishToolStripMenuItem").PerformClick();
             Trend.OpenFile(form, path);
