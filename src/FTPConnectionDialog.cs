@@ -82,16 +82,16 @@ namespace ClassLib
         /// </summary>
         public bool ValidateFTPConnection(UserSession userSession, string testDirectory, string errMsgHandle)
         {
-            FtpWebRequest request = (FtpWebRequest)FtpWebRequest.Create("ftp://" + userSession.DeviceAddress + testDirectory);
-            request.Method = WebRequestMethods.Ftp.ListDirectory;
-            request.Credentials = new NetworkCredential(userSession.Username, userSession.Password);
-            // Milliseconds: GetResponse gives up after one second.
-            request.Timeout = 1000;
-            // Closes the connection after this request, so each probe logs in on its own.
-            request.KeepAlive = false;
-
             try
             {
+                FtpWebRequest request = (FtpWebRequest)FtpWebRequest.Create("ftp://" + userSession.DeviceAddress + testDirectory);
+                request.Method = WebRequestMethods.Ftp.ListDirectory;
+                request.Credentials = new NetworkCredential(userSession.Username, userSession.Password);
+                // Milliseconds: GetResponse gives up after one second.
+                request.Timeout = 1000;
+                // Closes the connection after this request, so each probe logs in on its own.
+                request.KeepAlive = false;
+
                 using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                 {
                     response.Close();

@@ -30,7 +30,6 @@ namespace ClassLib
             this.aboutForm = aboutForm;
             InitializeComponent();
             // ShowDevice stays false until a trend is loaded from a path under LocalDevicePath.
-            currentUserSession.LocalDevicePath = "";
             currentUserSession.ShowDevice = false;
         }
 
@@ -576,9 +575,9 @@ namespace ClassLib
                 }
                 else
                 {
-                    // A path containing LocalDevicePath counts as coming from the device. An empty
-                    // LocalDevicePath matches every path, since Contains("") is true.
-                    if (!FilePath.Contains(currentUserSession.LocalDevicePath))
+                    // A path containing LocalDevicePath counts as coming from the device. With no
+                    // device chosen, LocalDevicePath is null and no path does.
+                    if (currentUserSession.LocalDevicePath == null || !FilePath.Contains(currentUserSession.LocalDevicePath))
                     {
                         currentUserSession.ShowDevice = false;
                     }

@@ -42,6 +42,27 @@ public static class Device
         return name;
     }
 
+    /// <summary>
+    /// An answer that types the password into the login dialog and presses Connect; with cancel,
+    /// it then cancels the dialog, which stays open when the device can't be reached.
+    /// </summary>
+    public static Action<Form> Login(string password, bool cancel = false)
+    {
+        return form =>
+        {
+            UI.Find<TextBox>(form, "FTPConnectionDialogTextFieldPassword").Text = password;
+            try
+            {
+                UI.Find<Button>(form, "FTPConnectionDialogButtonConnect").PerformClick();
+            }
+            finally
+            {
+                if (cancel)
+                    form.DialogResult = DialogResult.Cancel;
+            }
+        };
+    }
+
     /// <summary>An answer that selects the device in the device list and presses the button.</summary>
     public static Action<Form> Choose(string name, string button)
     {
@@ -156,17 +177,8 @@ public class FtpTests : IClassFixture<FtpServer>
             TrendForm form = Trend.Open();
             try
             {
-                Action<Form> password = f =>
-                {
-                    UI.Find<TextBox>(f, "FTPConnectionDialogTextFieldPassword").Text = FtpServer.Password;
-                    UI.Find<Button>(f, "FTPConnectionDialogButtonConnect").PerformClick();
-                };
-                Action<Form> wrongPassword = f =>
-                {
-                    UI.Find<TextBox>(f, "FTPConnectionDialogTextFieldPassword").Text = "wrong";
-                    UI.Find<Button>(f, "FTPConnectionDialogButtonConnect").PerformClick();
-                    f.DialogResult = DialogResult.Cancel;
-                };
+                Action<Form> password = Device.Login(FtpServer.Password);
+                Action<Form> wrongPassword = Device.Login("wrong", true);
                 Action<Form> fetch = f => UI.Find<Button>(f, "FTPFileDialogButtonOK").PerformClick();
                 ToolStripItem choose = UI.Item(form, "OptionOpenChooseDeviceToolStripMenuItem");
                 ToolStripItem connect = UI.Item(form, "OptionConnectToolStripMenuItem");
@@ -191,6 +203,11 @@ public class FtpTests : IClassFixture<FtpServer>
                     UI.Modal(connect.PerformClick, UI.Close(DialogResult.OK)));
                 UI.Pump(50);
                 Assert.False(connect.Enabled);
+                string after = Trend.Export(Path.Combine(TestEnvironment.NewFolder(), "after.csv"));
+                Assert.Empty(UI.Modal(UI.Item(form, "OptionLoadLogfileToolStripMenuItem").PerformClick, UI.ChooseFile(after)));
+                UI.Pump(50);
+                Assert.Equal("Trend Viewer - after.csv", form.Text);
+                Assert.False(connect.Enabled);
                 UI.Modal(choose.PerformClick, Device.Choose(name, "FTPDeviceDialogButtonConnect"), f => { first = f; f.DialogResult = DialogResult.Cancel; });
                 Assert.IsType<FTPConnectionDialog>(first);
             }
@@ -198,6 +215,26 @@ public class FtpTests : IClassFixture<FtpServer>
             {
                 Trend.Close(form);
             }
+        }
+    }
+
+    [Fact]
+    public void MistypedAddressSaysItCannotConnectAndTheViewerGoesOn()
+    {
+        string name = Device.Add("127.0.0.1 21740");
+        TrendForm form = Trend.Open();
+        try
+        {
+            Assert.Equal(new[] { "Cannot connect to the device. Check the address, the user name and the password." },
+                UI.Modal(UI.Item(form, "OptionOpenChooseDeviceToolStripMenuItem").PerformClick,
+                    Device.Choose(name, "FTPDeviceDialogButtonConnect"), Device.Login(FtpServer.Password, true), UI.Close(DialogResult.OK)));
+            UI.Pump(50);
+            Assert.True(form.Visible);
+            Assert.False(UI.Item(form, "OptionConnectToolStripMenuItem").Enabled);
+        }
+        finally
+        {
+            Trend.Close(form);
         }
     }
 }
