@@ -6,7 +6,8 @@
  * - LoadLibrary, GetProcAddress and FreeLibrary through dlopen, dlsym and dlclose.
  * - Named file mappings, events, mutexes and semaphores shared between the processes of this
  *   machine: each lives in POSIX shared memory with process-shared locks; an unnamed one is
- *   private to the process. The last CloseHandle removes the name.
+ *   private to the process. The last CloseHandle removes the name. A handle's value is never
+ *   given out again, so a call on a closed handle fails with ERROR_INVALID_HANDLE, as on Windows.
  * - FormatMessage: the system's text for an error code.
  */
 #define _GNU_SOURCE
@@ -225,6 +226,7 @@ enum { KIND_MAPPING = 1, KIND_EVENT, KIND_MUTEX, KIND_SEMAPHORE };
 #define WAIT_TIMEOUT 258u
 #define WAIT_FAILED 0xFFFFFFFFu
 #define INFINITE 0xFFFFFFFFu
+#define ERROR_INVALID_HANDLE 6 /* in errno, where Mono's Marshal.GetLastWin32Error reads it */
 
 typedef struct {
     volatile int ready;
@@ -238,6 +240,7 @@ typedef struct {
 } shared_t;
 
 typedef struct handle {
+    intptr_t value; /* what the caller holds */
     int kind;
     int fd;
     size_t length;
@@ -249,6 +252,7 @@ typedef struct handle {
 
 /* The handles this process holds; at its exit they are closed, as Windows does. */
 static handle_t *handles;
+static intptr_t last_value;
 static pthread_mutex_t handles_lock = PTHREAD_MUTEX_INITIALIZER;
 
 static void shared_name(char *out, int kind, const char *name)
@@ -260,8 +264,8 @@ static void shared_name(char *out, int kind, const char *name)
             *c = '_';
 }
 
-/* Creates (create != 0) or opens the object; a new one starts as init says. */
-static handle_t *object(int kind, const char *name, int create, const shared_t *init)
+/* Creates (create != 0) or opens the object; a new one starts as init says. Returns the handle. */
+static void *object(int kind, const char *name, int create, const shared_t *init)
 {
     size_t length = HEADER + (kind == KIND_MAPPING && init ? init->size : 0);
     int fresh = 0, fd = -1;
@@ -333,10 +337,11 @@ static handle_t *object(int kind, const char *name, int create, const shared_t *
         pthread_mutex_unlock(&o->lock);
     }
     pthread_mutex_lock(&handles_lock);
+    h->value = last_value += 4;
     h->next = handles;
     handles = h;
     pthread_mutex_unlock(&handles_lock);
-    return h;
+    return (void *)h->value;
 
 fail:
     if (fd >= 0)
@@ -347,7 +352,27 @@ fail:
     return NULL;
 }
 
-/* Unmaps the object once neither CloseHandle nor a wait uses the handle any more. */
+/*
+ * The open handle of that value and kind (0: any kind), kept for the caller until it calls
+ * release_handle; NULL, with ERROR_INVALID_HANDLE, for any other value.
+ */
+static handle_t *use_handle(void *value, int kind)
+{
+    pthread_mutex_lock(&handles_lock);
+    handle_t *h = handles;
+    while (h && (void *)h->value != value)
+        h = h->next;
+    if (h && (!kind || h->kind == kind))
+        __sync_add_and_fetch(&h->uses, 1);
+    else
+        h = NULL;
+    pthread_mutex_unlock(&handles_lock);
+    if (!h)
+        errno = ERROR_INVALID_HANDLE;
+    return h;
+}
+
+/* Unmaps the object once neither CloseHandle nor a call under way uses the handle any more. */
 static void release_handle(handle_t *h)
 {
     if (__sync_sub_and_fetch(&h->uses, 1) == 0) {
@@ -358,17 +383,20 @@ static void release_handle(handle_t *h)
 }
 
 /* A wait under way on another thread keeps the object, as on Windows. */
-int CloseHandle(handle_t *h)
+int CloseHandle(void *value)
 {
-    if (!h)
-        return 0;
     pthread_mutex_lock(&handles_lock);
     handle_t **p = &handles;
-    while (*p && *p != h)
+    while (*p && (void *)(*p)->value != value)
         p = &(*p)->next;
-    if (*p)
+    handle_t *h = *p;
+    if (h)
         *p = h->next;
     pthread_mutex_unlock(&handles_lock);
+    if (!h) {
+        errno = ERROR_INVALID_HANDLE;
+        return 0;
+    }
     pthread_mutex_lock(&h->obj->lock);
     int last = --h->obj->refs == 0;
     pthread_mutex_unlock(&h->obj->lock);
@@ -413,18 +441,21 @@ void *OpenFileMapping(uint32_t access, int inherit, const char *name)
     return object(KIND_MAPPING, name, 0, NULL);
 }
 
-void *MapViewOfFile(handle_t *h, uint32_t access, uint32_t offsetHigh, uint32_t offsetLow, int bytes)
+void *MapViewOfFile(void *value, uint32_t access, uint32_t offsetHigh, uint32_t offsetLow, int bytes)
 {
-    if (!h || h->kind != KIND_MAPPING)
+    handle_t *h = use_handle(value, KIND_MAPPING);
+    if (!h)
         return NULL;
-    char *base = mmap(NULL, h->length, PROT_READ | PROT_WRITE, MAP_SHARED, h->fd, 0);
+    size_t length = h->length;
+    char *base = mmap(NULL, length, PROT_READ | PROT_WRITE, MAP_SHARED, h->fd, 0);
+    release_handle(h);
     if (base == MAP_FAILED)
         return NULL;
     pthread_mutex_lock(&views_lock);
     for (int i = 0; i < 1024; i++)
         if (!views[i].base) {
             views[i].base = base;
-            views[i].length = h->length;
+            views[i].length = length;
             break;
         }
     pthread_mutex_unlock(&views_lock);
@@ -499,26 +530,28 @@ void *OpenEvent(uint32_t access, int inherit, const char *name)
     return object(KIND_EVENT, name, 0, NULL);
 }
 
-static int set_event(handle_t *h, int signaled)
+static int set_event(void *value, int signaled)
 {
-    if (!h || h->kind != KIND_EVENT)
+    handle_t *h = use_handle(value, KIND_EVENT);
+    if (!h)
         return 0;
     pthread_mutex_lock(&h->obj->lock);
     h->obj->signaled = signaled;
     if (signaled)
         pthread_cond_broadcast(&h->obj->cond);
     pthread_mutex_unlock(&h->obj->lock);
+    release_handle(h);
     return 1;
 }
 
-int SetEvent(handle_t *h)
+int SetEvent(void *value)
 {
-    return set_event(h, 1);
+    return set_event(value, 1);
 }
 
-int ResetEvent(handle_t *h)
+int ResetEvent(void *value)
 {
-    return set_event(h, 0);
+    return set_event(value, 0);
 }
 
 void *CreateMutex(void *attributes, int initialOwner, const char *name)
@@ -542,15 +575,17 @@ static int owned_by_caller(const shared_t *o)
     return o->recursion > 0 && o->owner_pid == getpid() && o->owner_tid == thread_id();
 }
 
-int ReleaseMutex(handle_t *h)
+int ReleaseMutex(void *value)
 {
-    if (!h || h->kind != KIND_MUTEX)
+    handle_t *h = use_handle(value, KIND_MUTEX);
+    if (!h)
         return 0;
     pthread_mutex_lock(&h->obj->lock);
     int owned = owned_by_caller(h->obj);
     if (owned && --h->obj->recursion == 0)
         pthread_cond_broadcast(&h->obj->cond);
     pthread_mutex_unlock(&h->obj->lock);
+    release_handle(h);
     return owned;
 }
 
@@ -569,9 +604,10 @@ void *OpenSemaphore(uint32_t access, int inherit, const char *name)
     return object(KIND_SEMAPHORE, name, 0, NULL);
 }
 
-int ReleaseSemaphore(handle_t *h, int releaseCount, int64_t *previousCount)
+int ReleaseSemaphore(void *value, int releaseCount, int64_t *previousCount)
 {
-    if (!h || h->kind != KIND_SEMAPHORE)
+    handle_t *h = use_handle(value, KIND_SEMAPHORE);
+    if (!h)
         return 0;
     pthread_mutex_lock(&h->obj->lock);
     int ok = releaseCount > 0 && h->obj->count + releaseCount <= h->obj->maximum;
@@ -582,6 +618,7 @@ int ReleaseSemaphore(handle_t *h, int releaseCount, int64_t *previousCount)
         pthread_cond_broadcast(&h->obj->cond);
     }
     pthread_mutex_unlock(&h->obj->lock);
+    release_handle(h);
     return ok;
 }
 
@@ -611,11 +648,16 @@ static int acquire(shared_t *o, int kind)
     return 0;
 }
 
-uint32_t WaitForSingleObject(handle_t *h, uint32_t milliseconds)
+uint32_t WaitForSingleObject(void *value, uint32_t milliseconds)
 {
-    if (!h || h->kind == KIND_MAPPING)
+    handle_t *h = use_handle(value, 0);
+    if (!h)
         return WAIT_FAILED;
-    __sync_add_and_fetch(&h->uses, 1);
+    if (h->kind == KIND_MAPPING) {
+        release_handle(h);
+        errno = ERROR_INVALID_HANDLE;
+        return WAIT_FAILED;
+    }
     struct timespec deadline;
     clock_gettime(CLOCK_MONOTONIC, &deadline);
     add_milliseconds(&deadline, milliseconds);

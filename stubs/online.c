@@ -461,7 +461,7 @@ static void command(char *request, char *out, size_t size)
         } else {
             item_t *it = &server.items[index];
             snprintf(out, size,
-                     "GETITEM=OK\r\nIDENT=%d\r\nIDENTDEVICE=%d\r\nADDRESS=%d\r\nTYPE=%s\r\nOFFSET=%g\r\nFACTOR=%g"
+                     "GETITEM=OK\r\nIDENT=%d\r\nIDENTDEVICE=%d\r\nADDRESS=%d\r\nTYPE=%s\r\nOFFSET=%.17g\r\nFACTOR=%.17g"
                      "\r\nCYCLETIME=%d\r\nNAME=%s",
                      it->ident, it->device, it->address, it->type, it->offset, it->factor, it->cycle, it->name);
         }
@@ -482,7 +482,7 @@ static void command(char *request, char *out, size_t size)
     } else if (strcasecmp(cmd, "GetItemData") == 0) {
         double value;
         if (item_value(atoi(arg(keys, values, n, "Items")), &value))
-            snprintf(out, size, "ITEMS=%g", value);
+            snprintf(out, size, "ITEMS=%.17g", value);
         else
             snprintf(out, size, "ITEMS=UNKNOWN");
     } else {

@@ -1,9 +1,11 @@
 /*
  * Stand-in for SimPlntE.dll, the plant simulator, built as an ELF shared object under that exact
  * name and loaded by path by Plant.Create. A simple model per channel: a motor-driven actuator
- * (position 0 to 100 percent) that rises with input Y1 and falls with Y2 at 100 percent per
- * dTmotor seconds, and the process value it moves between dX0Input and dX100Input, reversed
- * when iInvers is set. No settings dialog here.
+ * (position 0 to 100 percent) that moves at 100 percent per dTmotor seconds, and the process value
+ * it moves between dX0Input and dX100Input, reversed when iInvers is set. With iMotor 0 the motor
+ * is a three-step motor: it rises while Y1 is on and falls while Y2 is on (both on: it stays).
+ * With any other iMotor it runs toward dYAnalog1 percent and Y1 and Y2 are not read. dYAnalog2
+ * is read by no motor type. No settings dialog here.
  */
 #include "common.h"
 
@@ -78,7 +80,10 @@ void SplCycle(plant_t *plant, int index)
     if (!c)
         return;
     double step = c->para.dTmotor > 0 ? 100.0 * c->para.dTcycle / c->para.dTmotor : 100.0;
-    if (c->input.iY1 && !c->input.iY2)
+    double gap = c->input.dYAnalog1 - c->position;
+    if (c->para.iMotor)
+        c->position += gap > step ? step : gap < -step ? -step : gap;
+    else if (c->input.iY1 && !c->input.iY2)
         c->position += step;
     else if (c->input.iY2 && !c->input.iY1)
         c->position -= step;
