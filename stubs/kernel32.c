@@ -352,17 +352,24 @@ fail:
     return NULL;
 }
 
+/* The link in the list that holds the open handle of that value, or the list's NULL end. */
+static handle_t **link_of(void *value)
+{
+    handle_t **p = &handles;
+    while (*p && (void *)(*p)->value != value)
+        p = &(*p)->next;
+    return p;
+}
+
 /*
- * The open handle of that value and kind (0: any kind), kept for the caller until it calls
- * release_handle; NULL, with ERROR_INVALID_HANDLE, for any other value.
+ * The open handle of that value and kind (0: any kind a wait takes, all but mappings), kept for
+ * the caller until it calls release_handle; NULL, with ERROR_INVALID_HANDLE, for any other value.
  */
 static handle_t *use_handle(void *value, int kind)
 {
     pthread_mutex_lock(&handles_lock);
-    handle_t *h = handles;
-    while (h && (void *)h->value != value)
-        h = h->next;
-    if (h && (!kind || h->kind == kind))
+    handle_t *h = *link_of(value);
+    if (h && (kind ? h->kind == kind : h->kind != KIND_MAPPING))
         __sync_add_and_fetch(&h->uses, 1);
     else
         h = NULL;
@@ -386,9 +393,7 @@ static void release_handle(handle_t *h)
 int CloseHandle(void *value)
 {
     pthread_mutex_lock(&handles_lock);
-    handle_t **p = &handles;
-    while (*p && (void *)(*p)->value != value)
-        p = &(*p)->next;
+    handle_t **p = link_of(value);
     handle_t *h = *p;
     if (h)
         *p = h->next;
@@ -653,11 +658,6 @@ uint32_t WaitForSingleObject(void *value, uint32_t milliseconds)
     handle_t *h = use_handle(value, 0);
     if (!h)
         return WAIT_FAILED;
-    if (h->kind == KIND_MAPPING) {
-        release_handle(h);
-        errno = ERROR_INVALID_HANDLE;
-        return WAIT_FAILED;
-    }
     struct timespec deadline;
     clock_gettime(CLOCK_MONOTONIC, &deadline);
     add_milliseconds(&deadline, milliseconds);
