@@ -190,6 +190,9 @@ namespace ClassLib
     /// <returns></returns>
     static public String String(object obj, string format, bool showError)
       {
+      if (obj == null)
+        return string.Empty;
+
       if (obj.GetType() == typeof(Single))
         return ((Single)obj).ToString(format).Trim();
 
@@ -204,6 +207,9 @@ namespace ClassLib
     /// <returns></returns>
     static public String String(object obj, bool showError)
       {
+      if (obj == null)
+        return string.Empty;
+
       if (obj.GetType() == typeof(Single))
         {
         string s = obj.ToString().Trim();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -158,7 +159,8 @@ namespace ClassLib
             try
             {
                 DataTableX table = new DataTableX(connection);
-                table.Open("SELECT * FROM {0}", TableName);
+                if (!table.Open("SELECT * FROM {0}", TableName))
+                    return false;
 
                 CSV csv = new CSV();
                 bool bReturn = csv.WriteFile(filename, table);
@@ -180,7 +182,8 @@ namespace ClassLib
             try
             {
                 DataTableX table = new DataTableX(connection);
-                table.Open("SELECT * FROM {0}", TableName);
+                if (!table.Open("SELECT * FROM {0}", TableName))
+                    return null;
 
                 CSV csv = new CSV();
                 string stBuffer = csv.WriteToString(table);
@@ -218,6 +221,18 @@ namespace ClassLib
             if (!csv.ReadFile(filename))
                 return false;
 
+            // The header must name the table's columns; it is checked before any row is deleted.
+            if (csv.Fields.Count > 0)
+            {
+                List<string> header = csv.Fields[0];
+                if (header.Count != Columns.Count)
+                    return false;
+
+                for (int i = 0; i < Columns.Count; i++)
+                    if (Columns[i].ColumnName.ToLower() != header[i].ToLower())
+                        return false;
+            }
+
             string sql = string.Format("DELETE * FROM {0}", TableName);
             try
             {
@@ -238,16 +253,7 @@ namespace ClassLib
             foreach (List<string> fields in csv.Fields)
             {
                 if (bFirst)
-                {
                     bFirst = false;
-
-                    if (fields.Count != Columns.Count)
-                        return false;
-
-                    for (int i = 0; i < Columns.Count; i++)
-                        if (Columns[i].ColumnName.ToLower() != fields[i].ToLower())
-                            return false;
-                }
                 else
                 {
                     DataRow row = NewRow();
@@ -263,12 +269,13 @@ namespace ClassLib
                             if (fields[i].Trim().Length == 0)
                                 row[i] = 0;
                             else
-                                row[i] = Convert.ToInt32(fields[i]);
+                                row[i] = Convert.ChangeType(fields[i], Columns[i].DataType);
                         }
                     }
                     Rows.Add(row);
                 }
-                Update();
+                if (!Update())
+                    return false;
             }
 
             return true;
@@ -336,7 +343,7 @@ namespace ClassLib
                     else if (type == typeof(bool))
                         sb.AppendFormat("{0}", ConvertX.Boolean(datarow.ItemArray[col]) ? -1 : 0);
                     else
-                        sb.AppendFormat("{0}", datarow.ItemArray[col].ToString());
+                        sb.AppendFormat(CultureInfo.InvariantCulture, "{0}", datarow.ItemArray[col]);
                 }
 
                 string stValues = string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table.TableName, columns.ToString(), sb.ToString());
@@ -379,7 +386,7 @@ namespace ClassLib
                 else if (type == typeof(bool))
                     sb.AppendFormat("{0}", ConvertX.Boolean(datarow.ItemArray[col]) ? -1 : 0);
                 else
-                    sb.AppendFormat("{0}", datarow.ItemArray[col].ToString());
+                    sb.AppendFormat(CultureInfo.InvariantCulture, "{0}", datarow.ItemArray[col]);
 
                 stValues = string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table.TableName, columns.ToString(), sb.ToString());
             }

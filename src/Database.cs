@@ -41,10 +41,9 @@ namespace ClassLib
                 if (File.Exists(filename))
                     File.Delete(filename);
 
-                Stream input = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("ClassLib.Empty.{0}.bin", version));
-                Stream output = File.Open(filename, FileMode.CreateNew);
-                CopyStream(input, output);
-                output.Close();
+                using (Stream input = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("ClassLib.Empty.{0}.bin", version)))
+                using (Stream output = File.Open(filename, FileMode.CreateNew))
+                    CopyStream(input, output);
             }
             catch (Exception e)
             {
@@ -104,7 +103,6 @@ namespace ClassLib
             {
                 string stBuf = string.Format("Close");
                 ExceptionX.DisplayError(e, stBuf);
-                return;
             }
 
             if (connect != null)

@@ -94,14 +94,15 @@ namespace ClassLib
         public bool Execute(string[] sql)
         {
             foreach (string s in sql)
-                SqliteExecute(handle, s);
+                if (SqliteExecute(handle, s) != 0)
+                    return false;
             return true;
         }
 
         public bool Prepare(string sql)
         {
             statement = SqlitePrepare(handle, sql);
-            return true;
+            return statement != IntPtr.Zero;
         }
 
         public bool Reset()

@@ -58,10 +58,8 @@ public class Template
 
 		// Write template to file
 			Template.SaveResult result;
-			// Writing with the default encoding always reports created, even when the file already
-			// existed.
 			if (encodingDefault)
-			{	result = Template.SaveResult.created;
+			{	result = File.Exists (filename) ? SaveResult.modified : SaveResult.created;
 				using (StreamWriter writer = new StreamWriter (filename, false, Encoding.Default))
 					writer.Write (template);
 			}
@@ -87,9 +85,8 @@ public class Template
 
 	public static string Extract (string template, string begin, string end)
 	{	int beginPos = template.IndexOf (begin);
-		// Both delimiters are found by first occurrence; an end that appears before begin makes
-		// the section count as missing.
-		int endPos = template.IndexOf (end);
+		// The end is the first one after the begin delimiter, so it never lies inside begin.
+		int endPos = beginPos < 0 ? -1 : template.IndexOf (end, beginPos + begin.Length);
 
 		if (beginPos < 0 || endPos < 0 || endPos < beginPos)
 			return null;
@@ -112,7 +109,7 @@ public class Template
 
 	public static bool Insert (ref string template, string begin, string end, string insert, bool remove)
 	{	int beginPos = template.IndexOf (begin);
-		int endPos = template.IndexOf (end);
+		int endPos = beginPos < 0 ? -1 : template.IndexOf (end, beginPos + begin.Length);
 
 		if (beginPos < 0 || endPos < 0 || endPos < beginPos)
 			return false;

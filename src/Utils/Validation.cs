@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 
 
@@ -12,7 +13,9 @@ namespace ClassLib.Utils{
 			// Accepts commas typed in place of dots, e.g. "192,168,0,1".
 			deviceIpAddress = deviceIpAddress.Replace(",", ".");
 			IPAddress address;
-			IPAddress.TryParse(deviceIpAddress, out address);
+			// A hostname, a malformed or an IPv6 address is no IPv4 address and keeps its digits.
+			if (!IPAddress.TryParse(deviceIpAddress, out address) || address.AddressFamily != AddressFamily.InterNetwork)
+				return false;
 			
 			deviceIpAddress = Regex.Replace(deviceIpAddress.ToString(), "0*([0-9]+)", "${1}");;
 			return true;

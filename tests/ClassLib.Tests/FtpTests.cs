@@ -122,6 +122,8 @@ public class FtpTests : IClassFixture<FtpServer>
             UI.Call(add, "BuildAddDialog");
             Device.Fill(add, "x", "", "");
             Assert.Equal(new[] { "\n- The device address is not valid.\n- The user name must not be empty." }, Device.Ok(add));
+            Device.Fill(add, TestEnvironment.UniqueName("device"), "logger.example.com", "user");
+            Assert.Equal(new[] { "\n- The device address is not valid." }, Device.Ok(add));
             Device.Fill(add, "", server.Address, "user");
             Assert.Equal(new[] { "\n- The device name must not be empty." }, Device.Ok(add));
             Device.Fill(add, existing, server.Address, "user");

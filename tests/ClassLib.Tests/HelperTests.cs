@@ -32,6 +32,7 @@ public class ConvertTests
         Assert.Equal(0f, ConvertX.Single(" "));
         Assert.Equal(-12, ConvertX.Int32("-12"));
         Assert.True(ConvertX.Boolean("True"));
+        Assert.Equal("", ConvertX.String(null));
         Assert.Equal(0, ConvertX.Int32("abc", false));
         List<string> messages = UI.Modal(() => Assert.Equal(0, ConvertX.Int32("abc")), UI.Close(DialogResult.Retry));
         Assert.Single(messages);
@@ -137,7 +138,7 @@ public class TemplateTests
         Assert.Equal(Template.SaveResult.modified, Template.Save(file, "a\r\nb", true));
         Assert.Equal(Template.SaveResult.modified, Template.Save(file, "c", false));
         Assert.Equal("c", Template.Load(file));
-        Assert.Equal(Template.SaveResult.created, Template.Save(file, "d", false, true));
+        Assert.Equal(Template.SaveResult.modified, Template.Save(file, "d", false, true));
 
         string missing = file + ".missing";
         Assert.Single(UI.Modal(() => Assert.Equal("", Template.Load(missing)), UI.Close(DialogResult.Ignore)));
@@ -273,16 +274,43 @@ public class DataTests
     }
 
     [Fact]
-    public void TableTurnsIntoSql()
+    public void TableTurnsIntoSqlWithDotDecimalsWhateverTheCulture()
     {
         DataTableX table = Table();
         Assert.Equal("CREATE TABLE item ([id] INTEGER, [name] CHAR(255), [value] SINGLE, [on] BIT)", table.SchemaToSql());
-        Assert.Equal(new[]
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
         {
-            "INSERT INTO item ([id], [name], [value], [on]) VALUES (1, 'it''s', 1.5, -1)",
-            "INSERT INTO item ([id], [name], [value], [on]) VALUES (2, null, 2, 0)",
-        }, table.DataToSql());
-        Assert.Equal("INSERT INTO item ([id], [name], [value], [on]) VALUES (2, null, 2, 0)", table.AddDataToSql());
+            Assert.Equal(new[]
+            {
+                "INSERT INTO item ([id], [name], [value], [on]) VALUES (1, 'it''s', 1.5, -1)",
+                "INSERT INTO item ([id], [name], [value], [on]) VALUES (2, null, 2, 0)",
+            }, table.DataToSql());
+            table.Rows[1]["value"] = 2.25f;
+            Assert.Equal("INSERT INTO item ([id], [name], [value], [on]) VALUES (2, null, 2.25, 0)", table.AddDataToSql());
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void CsvImportChecksTheHeaderBeforeDeletingAndExportNeedsTheTable()
+    {
+        string folder = TestEnvironment.NewFolder();
+        DataTableX table = Table();
+        string other = Path.Combine(folder, "other.csv");
+        File.WriteAllText(other, "id\r\n1\r\n");
+        // Refused at the header: no delete is tried (without a connection it would show an error).
+        Assert.Empty(UI.Modal(() => Assert.False(table.ImportCsv(other))));
+        Assert.Equal(2, table.Rows.Count);
+
+        // Without a connection the table can't be read: no file and false, not an empty export.
+        string export = Path.Combine(folder, "item.csv");
+        Assert.Single(UI.Modal(() => Assert.False(table.ExportCsv(export)), UI.Close(DialogResult.Ignore)));
+        Assert.False(File.Exists(export));
     }
 
     [Fact]
@@ -393,7 +421,7 @@ public class PathAndSessionTests
     public void AddressesAreCleanedUp()
     {
         Assert.Equal("True 192.168.1.10", Validate("IsIPv4Address", "192,168,001,010"));
-        Assert.Equal("True 127.0.0.1:2121", Validate("IsIPv4Address", "127.000.000.001:02121"));
+        Assert.Equal("False logger007.example.com", Validate("IsIPv4Address", "logger007.example.com"));
         Assert.Equal("True 123456789012345", Validate("IsLocalhostAddress", "123456789012345"));
         Assert.Equal("False 1234567890123456", Validate("IsLocalhostAddress", "1234567890123456"));
     }
