@@ -172,6 +172,7 @@ namespace ClassLib
             // The list is only refreshed when the add dialog returns OK.
             if (frmEditDialog.ShowDialog() == DialogResult.OK)
                 RefreshDeviceDialog(); // no need for refresh if the user exist the dialog with the exits button 
+            frmEditDialog.Dispose();
         }
 
         /// <summary>
@@ -192,6 +193,7 @@ namespace ClassLib
             frmEditDialog.BuildEditDialog();
             // Refreshes whatever the dialog result, since the device may have been changed.
             frmEditDialog.ShowDialog();
+            frmEditDialog.Dispose();
             RefreshDeviceDialog();
         }
 
@@ -250,6 +252,7 @@ namespace ClassLib
             FTPEditDeviceDialog frmEditDevice = new FTPEditDeviceDialog(TransferUserSession);
             frmEditDevice.BuildInformationDialog();
             frmEditDevice.ShowDialog();
+            frmEditDevice.Dispose();
             RefreshDeviceDialog();
         }
 

@@ -17,6 +17,8 @@ namespace ClassLib
             {
                 components.Dispose();
             }
+            // The idle check of the OK button ends with the dialog.
+            System.Windows.Forms.Application.Idle -= EnableButtonAtTextFieldEntrieChanged;
             base.Dispose(disposing);
         }
 

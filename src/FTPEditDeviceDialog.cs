@@ -26,7 +26,8 @@ namespace ClassLib
             this.FTPConnectionDialogTextFieldUsername.Text = InitialTextFieldUsername;
             this.FTPConnectionDialogTextFieldDescription.Text = InitialTextFieldDescription;
 
-            // The OK button state is recomputed on every idle pass instead of on each text change.
+            // The OK button state is recomputed on every idle pass instead of on each text change,
+            // until the dialog is disposed.
             Application.Idle += new EventHandler(EnableButtonAtTextFieldEntrieChanged);
             TranslateGUIElements();
         }
@@ -341,10 +342,11 @@ namespace ClassLib
 
         private void FTPConnectionDialogTextFieldUsername_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Return)
+            // The information dialog has no OK, so Enter saves nothing there.
+            if (e.KeyCode == Keys.Return && !dialogType.Equals(DialogType.info))
             {
                 // This calls the click handler directly, so pressing Enter runs the whole
-                // validation whether or not the OK button is enabled or visible.
+                // validation whether or not the OK button is enabled.
                 this.FTPConnectionDialogButtonOK_Click(sender, e);
             }
         }

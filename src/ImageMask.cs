@@ -189,6 +189,7 @@ namespace ClassLib
 
     protected override void OnResize(EventArgs e)
     {
+      base.OnResize(e);
       Invalidate();
     }
 
@@ -213,12 +214,14 @@ namespace ClassLib
         return -1;
       }
 
-      // The palette position of the pixel's colour is the region index.
+      // The palette position of the pixel's colour is the region index; a palette may hold fewer
+      // entries than there are regions.
       Color color = Mask.GetPixel(x, y);
+      Color[] entries = Mask.Palette.Entries;
 
-      for (int i = 0; i < ElementCount; i++)
+      for (int i = 0; i < ElementCount && i < entries.Length; i++)
       {
-        if (color == Mask.Palette.Entries[i])
+        if (color == entries[i])
         {
           return i;
         }
@@ -249,7 +252,7 @@ namespace ClassLib
 
       timer = new TimerX();
       CopyElementBitmaps();
-      elapsed.Elapsed();
+      timer.Elapsed();
     }
 
     [DllImport("BitmapWin32.dll", EntryPoint = "FindElementsWin32")]
@@ -267,9 +270,11 @@ namespace ClassLib
         FindElementsWin32(imageData.Scan0, imageData.Width, imageData.Height, imageData.Stride, RectangleElements, RectangleElements.Length);
         Mask.UnlockBits(imageData);
       }
-      catch
+      catch (Exception e)
       {
-        Mask.UnlockBits(imageData);
+        if (imageData != null)
+          Mask.UnlockBits(imageData);
+        ExceptionX.DisplayError(e, "FindElements");
       }
     }
 
@@ -322,10 +327,13 @@ namespace ClassLib
         Image.UnlockBits(ImageData);
         Mask.UnlockBits(MaskData);
       }
-      catch
+      catch (Exception e)
       {
-        Image.UnlockBits(ImageData);
-        Mask.UnlockBits(MaskData);
+        if (ImageData != null)
+          Image.UnlockBits(ImageData);
+        if (MaskData != null)
+          Mask.UnlockBits(MaskData);
+        ExceptionX.DisplayError(e, "CopyElementBitmaps");
       }
     }
 
@@ -418,6 +426,7 @@ namespace ClassLib
         0, 0, bitmap.Width, bitmap.Height,
         GraphicsUnit.Pixel,
         imageAtt);
+      imageAtt.Dispose();
     }
 
     public Rectangle GetRectangle(int index)
@@ -435,6 +444,14 @@ namespace ClassLib
       if (disposing && (components != null))
       {
         components.Dispose();
+      }
+
+      // The region bitmaps were made by the control; the picture and the mask belong to the caller.
+      if (disposing)
+      {
+        foreach (Bitmap bitmap in BitmapElements)
+          if (bitmap != null)
+            bitmap.Dispose();
       }
 
       base.Dispose(disposing);

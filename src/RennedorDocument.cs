@@ -148,9 +148,11 @@ namespace ClassLib
 
             if (OnSaveDocument != null)
             {
-                modified = false;
-                UpdateTitle();
                 bReturn = OnSaveDocument(stDocName);
+                // A failed save leaves the document modified, so closing still asks.
+                if (bReturn)
+                    modified = false;
+                UpdateTitle();
             }
 
             if (bReturn)
@@ -221,8 +223,8 @@ namespace ClassLib
                     return false;
 
                 case DialogResult.Yes:
-                    MenuSave();
-                    return !bSaveCancel;
+                    // Closes only after a good save; a cancelled Save As or a failed save keeps it.
+                    return MenuSave();
 
                 case DialogResult.No:
                 default:

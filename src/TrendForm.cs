@@ -83,10 +83,10 @@ namespace ClassLib
         // Function that resizes the size of the client
         private void ResizeTrendForm()
        {
-           // The trend window starts below the menu and tool strip. Example: a client of 800x600
-           // with menu 24, tool strip 25 and status strip 22 gives y 49 and height 600 - 25 - 44 =
-           // 531.
-           tMemory.fnSimTrendMoveWindow(0, toolStrip1.Height+menuStrip1.Height, this.ClientSize.Width, this.ClientSize.Height - toolStrip1.Height - statusStrip.Height*2);
+           // The trend window starts below the menu and tool strip and ends above the status strip.
+           // Example: a client of 800x600 with menu 24, tool strip 25 and status strip 22 gives y 49
+           // and height 600 - 25 - 24 - 22 = 529.
+           tMemory.fnSimTrendMoveWindow(0, toolStrip1.Height+menuStrip1.Height, this.ClientSize.Width, this.ClientSize.Height - toolStrip1.Height - menuStrip1.Height - statusStrip.Height);
         }
 
         // Fucntion that handles the disabling of icons from the tool tip strip
@@ -321,8 +321,12 @@ namespace ClassLib
             int width = this.Width;
             int height = this.Height;
             // The whole control tree is rebuilt from the localized resources and every handler is
-            // wired anew. The Idle handlers read the fields, so they follow the new controls.
-            this.Controls.Clear();
+            // wired anew. The Idle handlers read the fields, so they follow the new controls. The
+            // old controls are disposed, and the form's own handlers unwired so they run once.
+            while (this.Controls.Count > 0)
+                this.Controls[0].Dispose();
+            this.Load -= this.TrendForm_Load;
+            this.SizeChanged -= this.TrendForm_SizeChanged;
             InitializeComponent();
             this.Width = width;
             this.Height = height;

@@ -279,7 +279,7 @@ namespace ClassLib
             this.fnSimTrendConfigDialog = trendMemory.fnSimTrendConfigDialog;
             this.fnSimTrendExport = trendMemory.fnSimTrendExport;
             this.fnSimTrendExportTrendByType = trendMemory.fnSimTrendExportTrendByType;
-           
+            this.fnSimTrendImport = trendMemory.fnSimTrendImport;
             this.fnSimTrendToggleCursor = trendMemory.fnSimTrendToggleCursor;
             this.fnSimTrendGetCursor = trendMemory.fnSimTrendGetCursor;
             this.fnSimTrendTogglePause = trendMemory.fnSimTrendTogglePause;

@@ -75,6 +75,29 @@ public class RennedorDocumentTests
     }
 }
 
+public class RennedorDocumentCloseTests
+{
+    [Fact]
+    public void ClosingAsksUntilTheDocumentIsSaved()
+    {
+        bool saves = false;
+        RennedorDocument document = new RennedorDocument { tFormMain = new HostForm(), OnSaveDocument = name => saves };
+        document.SetModified(true);
+        // Yes, then Save As is cancelled: the document stays open.
+        Assert.Single(UI.Modal(() => Assert.False(document.CanClose()), UI.Close(DialogResult.Yes)));
+
+        // A failed save keeps the document modified and open.
+        document.stDocName = Path.Combine(TestEnvironment.NewFolder(), "doc.txt");
+        Assert.False(document.MenuSave());
+        Assert.Single(UI.Modal(() => Assert.False(document.CanClose()), UI.Close(DialogResult.Yes)));
+
+        // A good save closes it, whatever became of the earlier Save As.
+        saves = true;
+        Assert.Single(UI.Modal(() => Assert.True(document.CanClose()), UI.Close(DialogResult.Yes)));
+        Assert.True(document.CanClose());
+    }
+}
+
 public class PrintDocumentXTests
 {
     [Fact]

@@ -139,6 +139,22 @@ public class FtpTests : IClassFixture<FtpServer>
     }
 
     [Fact]
+    public void ClosedAddDialogIsDisposedAndChecksNoMore()
+    {
+        using (FTPDeviceDialog devices = new FTPDeviceDialog())
+        {
+            Form add = null;
+            Button ok = null;
+            UI.Modal(() => UI.Call(devices, "FTPDeviceDialogButtonAdd_Click", null, EventArgs.Empty),
+                f => { add = f; ok = UI.Find<Button>(f, "FTPConnectionDialogButtonOK"); f.DialogResult = DialogResult.Cancel; });
+            Assert.True(add.IsDisposed);
+            ok.Enabled = true;
+            UI.Pump(20);
+            Assert.True(ok.Enabled);
+        }
+    }
+
+    [Fact]
     public void EditRenamesAndKeepsTheDescriptionAndDeleteRemoves()
     {
         string description = "first line" + Environment.NewLine + "second line";

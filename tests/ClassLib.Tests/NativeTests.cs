@@ -192,6 +192,20 @@ public class ImageMaskTests
     }
 
     [Fact]
+    public void ResizeIsReportedAndAMaskWithoutPaletteHasNoRegions()
+    {
+        Mask control = Make();
+        int resized = 0;
+        control.Resize += (sender, e) => resized++;
+        control.Width = 60;
+        Assert.Equal(1, resized);
+
+        control.Mask = new Bitmap(20, 10, PixelFormat.Format32bppArgb);
+        control.CreateControl();
+        control.Move(5, 3);
+    }
+
+    [Fact]
     public void PressChecksAnEnabledRegionUntilReleased()
     {
         Mask control = Make();

@@ -133,6 +133,18 @@ public class TrendMemoryTests
     }
 
     [Fact]
+    public void CopyImportsThroughTheLoadedLibrary()
+    {
+        string path = Trend.Export(Path.Combine(TestEnvironment.NewFolder(), "log.csv"));
+        TrendMemory memory = new TrendMemory();
+        memory.Create(100);
+        TrendMemory copy = new TrendMemory(memory);
+        Assert.Equal(0, copy.fnSimTrendImport(path));
+        copy.GetSettings();
+        Assert.Equal(3, copy.m_iSamples);
+    }
+
+    [Fact]
     public void CloneCopiesTheSettingsButNotTheSamples()
     {
         TrendMemory memory = new TrendMemory();
