@@ -87,7 +87,7 @@ namespace ClassLib
       MapStringToString map = new MapStringToString();
       map.Add(text.Replace("\r", ""), '\n', '=');
 
-      string key = map.keys[0]; // 'key'
+      string key = map.keys[0] ?? string.Empty; // 'key', empty for an empty command
       string lkey = key.ToLower();    // lower case 'key'
       string word = map.values[0];    // 'value'
       //
@@ -108,6 +108,9 @@ namespace ClassLib
       if (lkey == "echo")
         {
         int i = word.IndexOf('#');
+        // Without a '#' number there is nothing to count: the text comes back as it is.
+        if (i < 0)
+          return string.Format("{0}={1}", key, word);
         int no = ConvertX.Int32(word.Substring(i + 1));
         return string.Format("{0}={1}#{2}", key, word.Substring(0, i), no + 1);
         }

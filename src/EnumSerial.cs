@@ -101,6 +101,7 @@ namespace ClassLib {
 					ports.Add(p);
 				}
 			}
+			Win32.SetupDiDestroyDeviceInfoList(hardwareDeviceInfo);
 
 			System.Collections.Generic.List<SerialPortInfo> ports2 = new System.Collections.Generic.List<SerialPortInfo>();
 			for(int i=0; i < ports.Count; i++) {

@@ -19,7 +19,8 @@ namespace ClassLib
 		public bool Create(string name,int size)
 		{
 			mem = new SharedMemory();
-			mem.Create("MailboxLine.mem." + name, size + 4);
+			// The line holds the ident (4 bytes), the length (4), size bytes of data and an end mark (2).
+			mem.Create("MailboxLine.mem." + name, size + 10);
 			evt = new SynchEvent();
 			evt.Create(false, false, "MailboxLine.evt." + name);
 			error = false;

@@ -18,6 +18,7 @@ namespace ClassLib
 		private int size;
 		private int sizeChannel;
 		private List<MailboxServerOld> channels = new List<MailboxServerOld>();
+		private Thread thread;
 
 		private Mutex mut = new Mutex();
 		public Encoding encoding = Encoding.Unicode;
@@ -60,7 +61,7 @@ namespace ClassLib
 
 		public bool Start()
 		{
-			Thread thread = new Thread(Reader);
+			thread = new Thread(Reader);
 			thread.Start();
 			return true;
 		}
@@ -71,29 +72,42 @@ namespace ClassLib
 			this.name = name;
 			this.size = size;
 			sizeChannel = size;
-			return Create(name, 4096);
+			// The control line is 4096 bytes; a client asking for the size gets the channel size.
+			bool ok = Create(name, 4096);
+			this.size = size;
+			return ok;
 		}
 
 		public void Close()
 		{
 			Stop();
+			// The reader ends within its 100 ms wait; its pipes are closed after it.
+			if (thread != null)
+				thread.Join();
 			requestPipe.Close();
 			responsePipe.Close();
-			for (int i = 0; i < channels.Count; i++)
-				channels[i].Close();
-			channels.Clear();
+			lock (channels)
+			{
+				for (int i = 0; i < channels.Count; i++)
+					channels[i].Close();
+				channels.Clear();
+			}
 		}
 
 		public bool Stop()
 		{
 			exitpending = true;
 			bool error = false;
-			for (int i = 0; i < channels.Count; i++)
+			lock (channels)
 			{
-				if (!channels[i].Stop())
-					error = true;
+				for (int i = 0; i < channels.Count; i++)
+				{
+					if (!channels[i].Stop())
+						error = true;
+				}
 			}
-			return !exitdone | error;
+			// True once this reader and every channel's reader have ended.
+			return exitdone & !error;
 		}
 
 		private void Reader()
@@ -126,7 +140,8 @@ namespace ClassLib
 								if (channel.Create(channelName, sizeChannel))
 								{
 									channel.Start();
-									channels.Add(channel);
+									lock (channels)
+										channels.Add(channel);
 									ret = encoding.GetBytes(channelName);
 								}
 								break;
@@ -150,19 +165,32 @@ namespace ClassLib
 						{
 							if (useMutex)
 								mut.WaitOne();
-							ret = Callback(this, request);
-							if (useMutex)
-								mut.ReleaseMutex();
+							try
+							{
+								ret = Callback(this, request);
+							}
+							finally
+							{
+								if (useMutex)
+									mut.ReleaseMutex();
+							}
 						}
 						else if (CallbackText != null)
 						{
 							if (useMutex)
 								mut.WaitOne();
-							string text = encoding.GetString(request);
-							text = CallbackText(this, text);
-							ret = text == null ? null : encoding.GetBytes(text);
-							if (useMutex)
-								mut.ReleaseMutex();
+							try
+							{
+								// An empty message reads as null and is passed on as empty text.
+								string text = request == null ? string.Empty : encoding.GetString(request);
+								text = CallbackText(this, text);
+								ret = text == null ? null : encoding.GetBytes(text);
+							}
+							finally
+							{
+								if (useMutex)
+									mut.ReleaseMutex();
+							}
 						}
 					}
 					responsePipe.Write(ret, ident);

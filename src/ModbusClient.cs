@@ -114,12 +114,13 @@ namespace ClassLib
             // executable and a failed launch both give false.
             try
             {
-                Process server = Process.Start(PathX.ExePath("OnlineAppWin32.exe"));
-
-                // Process.Start can return null without throwing, for example when an existing
-                // process is reused, so null is also treated as failure here.
-                if (server != null)
-                    return true;
+                using (Process server = Process.Start(PathX.ExePath("OnlineAppWin32.exe")))
+                {
+                    // Process.Start can return null without throwing, for example when an existing
+                    // process is reused, so null is also treated as failure here.
+                    if (server != null)
+                        return true;
+                }
             }
             catch { }
 

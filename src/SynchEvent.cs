@@ -31,6 +31,7 @@ namespace ClassLib
 		public void Close()
 		{
 			Win32.CloseHandle(hEvent);
+			hEvent = IntPtr.Zero;
 		}
 
 		// IsOpen

@@ -26,6 +26,7 @@ namespace ClassLib
 		public void Close()
 		{
 			Win32.CloseHandle(hMutex);
+			hMutex = IntPtr.Zero;
 		}
 
 		// IsOpen
@@ -43,9 +44,9 @@ namespace ClassLib
 		// Wait
 		public bool WaitOne(uint Timeout)
 		{
-			// An abandoned mutex does not return 0, so this gives false even though the calling
-			// thread now owns the mutex.
-			return Win32.WaitForSingleObject(hMutex, Timeout) == 0;
+			// A mutex abandoned by an owner that ended (WAIT_ABANDONED) is owned now too.
+			uint result = Win32.WaitForSingleObject(hMutex, Timeout);
+			return result == 0 || result == 0x80;
 		}
 
 	} // SynchMutex

@@ -86,7 +86,9 @@ namespace ClassLib
 		public int Start(int delay)
 		{
 			// delay serves as both the first delay and the period; the returned id is 0 if no
-			// timer could be set.
+			// timer could be set. A timer still running is killed first, so its id is not lost.
+			if (running)
+				Win32.timeKillEvent(ident);
 			ident = Win32.timeSetEvent(delay, delay, timerCallback, IntPtr.Zero, Win32.TIME_PERIODIC);
 			running = true;
 			return ident;

@@ -195,6 +195,9 @@ namespace ClassLib
 		internal static extern bool SetupDiGetDeviceRegistryPropertyW(IntPtr deviceInfoSet, ref SetupDeviceInfoData deviceInfoData,
 			uint property, IntPtr propertyRegDataType, byte[] propertyBuffer, uint propertyBufferSize, ref uint requiredSize);
 
+		[DllImport("setupapi.dll")]
+		internal static extern bool SetupDiDestroyDeviceInfoList(IntPtr deviceInfoSet);
+
 		#endregion
 	}
 }

@@ -8,6 +8,8 @@
  *   machine: each lives in POSIX shared memory with process-shared locks; an unnamed one is
  *   private to the process. The last CloseHandle removes the name. A handle's value is never
  *   given out again, so a call on a closed handle fails with ERROR_INVALID_HANDLE, as on Windows.
+ *   A mutex that a process still owns when it exits is abandoned: the next wait takes it and
+ *   returns WAIT_ABANDONED.
  * - FormatMessage: the system's text for an error code.
  */
 #define _GNU_SOURCE
@@ -223,6 +225,7 @@ enum { KIND_MAPPING = 1, KIND_EVENT, KIND_MUTEX, KIND_SEMAPHORE };
 
 #define HEADER 4096          /* the shared state; a mapping's data follows it */
 #define WAIT_OBJECT_0 0u
+#define WAIT_ABANDONED 0x80u
 #define WAIT_TIMEOUT 258u
 #define WAIT_FAILED 0xFFFFFFFFu
 #define INFINITE 0xFFFFFFFFu
@@ -235,6 +238,7 @@ typedef struct {
     pthread_cond_t cond;
     int manual, signaled;               /* event */
     int owner_pid, owner_tid, recursion; /* mutex */
+    int abandoned;                       /* mutex: its owner's process ended holding it */
     int count, maximum;                 /* semaphore */
     size_t size;                        /* mapping: bytes of data */
 } shared_t;
@@ -411,11 +415,19 @@ int CloseHandle(void *value)
     return 1;
 }
 
-/* Drops this process's references; the memory stays mapped for threads still running. */
+/*
+ * Drops this process's references; the memory stays mapped for threads still running. A mutex
+ * this process still owns is abandoned, as on Windows: the next wait takes it with WAIT_ABANDONED.
+ */
 __attribute__((destructor)) static void close_all(void)
 {
     for (handle_t *h = handles; h; h = h->next) {
         pthread_mutex_lock(&h->obj->lock);
+        if (h->kind == KIND_MUTEX && h->obj->recursion > 0 && h->obj->owner_pid == getpid()) {
+            h->obj->recursion = 0;
+            h->obj->abandoned = 1;
+            pthread_cond_broadcast(&h->obj->cond);
+        }
         int last = --h->obj->refs == 0;
         pthread_mutex_unlock(&h->obj->lock);
         if (last && h->name[0])
@@ -627,7 +639,7 @@ int ReleaseSemaphore(void *value, int releaseCount, int64_t *previousCount)
     return ok;
 }
 
-/* Whether a wait on the object would succeed now; take it when it does. */
+/* Whether a wait on the object would succeed now (2: an abandoned mutex); take it when it does. */
 static int acquire(shared_t *o, int kind)
 {
     switch (kind) {
@@ -643,6 +655,10 @@ static int acquire(shared_t *o, int kind)
         o->owner_pid = getpid();
         o->owner_tid = thread_id();
         o->recursion++;
+        if (o->abandoned) {
+            o->abandoned = 0;
+            return 2;
+        }
         return 1;
     case KIND_SEMAPHORE:
         if (o->count <= 0)
@@ -663,8 +679,9 @@ uint32_t WaitForSingleObject(void *value, uint32_t milliseconds)
     add_milliseconds(&deadline, milliseconds);
     shared_t *o = h->obj;
     uint32_t result = WAIT_OBJECT_0;
+    int got;
     pthread_mutex_lock(&o->lock);
-    while (!acquire(o, h->kind)) {
+    while (!(got = acquire(o, h->kind))) {
         int rc = milliseconds == INFINITE ? pthread_cond_wait(&o->cond, &o->lock)
                                           : pthread_cond_timedwait(&o->cond, &o->lock, &deadline);
         if (rc == ETIMEDOUT) {
@@ -672,6 +689,8 @@ uint32_t WaitForSingleObject(void *value, uint32_t milliseconds)
             break;
         }
     }
+    if (got == 2)
+        result = WAIT_ABANDONED;
     pthread_mutex_unlock(&o->lock);
     release_handle(h);
     return result;

@@ -134,3 +134,11 @@ int SetupDiGetDeviceRegistryPropertyW(device_set_t *set, const device_info_t *in
         *required = bytes;
     return ok;
 }
+
+int SetupDiDestroyDeviceInfoList(device_set_t *set)
+{
+    if (!set)
+        return 0;
+    free(set);
+    return 1;
+}

@@ -216,6 +216,14 @@ static class PeerProgram
                 Thread.Sleep(int.Parse(a[3]));
                 return m.Release() ? 0 : 2;
             }
+            case ""abandon-mutex"":
+            {
+                SynchMutex m = new SynchMutex();
+                SynchEvent held = new SynchEvent();
+                if (!m.Open(a[1]) || !held.Open(a[2]) || !m.WaitOne(5000)) return 1;
+                held.SetEvent();
+                return 0;
+            }
             case ""release-semaphore"":
             {
                 SynchSemaphore s = new SynchSemaphore();

@@ -186,6 +186,26 @@ public class SynchTests
     }
 
     [Fact]
+    public void MutexLeftByAnEndedProcessIsTaken()
+    {
+        string name = TestEnvironment.UniqueName("mtx"), held = TestEnvironment.UniqueName("evt");
+        SynchMutex mutex = new SynchMutex();
+        SynchEvent heldEvent = new SynchEvent();
+        mutex.Create(false, name);
+        heldEvent.Create(false, false, held);
+        using (Process peer = Peer.Start("abandon-mutex", name, held))
+        {
+            Assert.True(heldEvent.WaitOne(10000));
+            Assert.True(peer.WaitForExit(10000));
+            Assert.Equal(0, peer.ExitCode);
+        }
+        Assert.True(mutex.WaitOne(5000));
+        Assert.True(mutex.Release());
+        mutex.Close();
+        heldEvent.Close();
+    }
+
+    [Fact]
     public void SemaphoreCountsWithinItsMaximum()
     {
         string name = TestEnvironment.UniqueName("sem");
@@ -262,6 +282,7 @@ public class CommandTests
         CommandClient client = new CommandClient { server = server };
         client.Open(name);
         Assert.Equal("echo=x#6", client.Command("echo=x#5"));
+        Assert.Equal("=unknown", client.Command(""));
         Assert.Equal("load=error", client.Command("load=/no/such.so"));
         Assert.Equal("load=done", client.Command("load=" + Handler));
         Assert.Equal("Hello=me!", client.Command("Hello=me"));
@@ -284,6 +305,10 @@ public class CommandTests
             Assert.Equal(name + ".Channel#1", client.GetName());
             Assert.Equal(8192, client.GetSize());
             Assert.Equal("HELLO@1", client.Command("hello"));
+            // An empty message, then one as long as the channel, are answered too.
+            Assert.Equal("@1", client.Command(""));
+            string longest = new string('a', 8192 / 2 - 2);
+            Assert.Equal(longest.ToUpper() + "@1", client.Command(longest));
             client.Close();
         }
         finally
