@@ -32,7 +32,6 @@ namespace ClassLib
         const int recentCount = 8;
 
         bool modified;
-        bool bSaveCancel;
 
         public RennedorDocument()
         {
@@ -176,7 +175,6 @@ namespace ClassLib
 
             if (dlg.ShowDialog() != DialogResult.OK)
             {
-                bSaveCancel = true;
                 return false;
             }
 
@@ -185,7 +183,6 @@ namespace ClassLib
             stDirectory = Path.GetDirectoryName(dlg.FileName);
             prof.WriteValue("Settings", "DocumentDirectory", stDirectory);
 
-            bSaveCancel = false;
             bool bReturn = true;
 
             if (OnSaveDocument != null)
