@@ -31,7 +31,7 @@ namespace ClassLib
             FTPDeviceDialogListViewDevices.Columns.Add(Resource1.IDS_INI_ENTRY_USERNAME, -2, HorizontalAlignment.Left);
             // Items still carry the username as a subitem at UsernameIndex regardless of the
             // column list, and Edit, Info and Connect read it from there.
-            FTPDeviceDialogListViewDevices.Columns[2].Dispose();
+            FTPDeviceDialogListViewDevices.Columns[UsernameIndex].Dispose();
             DevicesRootDir = Environment.ExpandEnvironmentVariables(Resource1.DeviceDirPath);
 
             RefreshDeviceDialog();
@@ -182,9 +182,9 @@ namespace ClassLib
         /// <param name="e"></param>
         private void FTPDeviceDialogButtonEdit_Click(object sender, EventArgs e)
         {
-            String name = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[DevicenameIndex].Text;
-            String address = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[AddressIndex].Text;
-            String username = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[UsernameIndex].Text;
+            String name = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[DevicenameIndex].Text;
+            String address = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[AddressIndex].Text;
+            String username = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[UsernameIndex].Text;
             // The password is left empty; the session carries only address, username and device
             // name.
             TransferUserSession = new ClassLib.Utils.UserSession(address, username, String.Empty, name);
@@ -209,7 +209,7 @@ namespace ClassLib
             if (dr == DialogResult.Yes)
             {
                 // delete directory
-                ListViewItem item = FTPDeviceDialogListViewDevices.SelectedItems[0];
+                ListViewItem item = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex];
                 // Assumes the device folder is named exactly like the name in the first column;
                 // otherwise nothing is deleted and the message below is shown.
                 string directory = DevicesRootDir + "\\data\\" + item.Text;
@@ -232,9 +232,9 @@ namespace ClassLib
         /// <param name="e"></param>
         private void FTPDeviceDialogButtonConnect_Click(object sender, EventArgs e)
         {
-            String name = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[DevicenameIndex].Text;
-            String address = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[AddressIndex].Text;
-            String username = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[UsernameIndex].Text;
+            String name = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[DevicenameIndex].Text;
+            String address = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[AddressIndex].Text;
+            String username = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[UsernameIndex].Text;
             TransferUserSession = new ClassLib.Utils.UserSession(address, username, string.Empty, name);
 
             // Setting DialogResult closes the dialog; the caller reads TransferUserSession
@@ -244,9 +244,9 @@ namespace ClassLib
 
         private void FTPDeviceDialogButtonInfo_Click(object sender, EventArgs e)
         {
-            String name = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[DevicenameIndex].Text;
-            String address = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[AddressIndex].Text;
-            String username = FTPDeviceDialogListViewDevices.SelectedItems[0].SubItems[UsernameIndex].Text;
+            String name = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[DevicenameIndex].Text;
+            String address = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[AddressIndex].Text;
+            String username = FTPDeviceDialogListViewDevices.SelectedItems[FirstItemIndex].SubItems[UsernameIndex].Text;
             TransferUserSession = new ClassLib.Utils.UserSession(address, username, string.Empty, name);
 
             FTPEditDeviceDialog frmEditDevice = new FTPEditDeviceDialog(TransferUserSession);

@@ -86,7 +86,7 @@ namespace ClassLib {
 			pf.WriteValue(stSection, "State", (int)WindowState);
 			// When maximized or minimized, RestoreBounds is saved instead, so the normal-state
 			// bounds survive.
-			if((int)WindowState == 0) { // WindowsState.Normal
+			if(WindowState == FormWindowState.Normal) {
 				pf.WriteValue(stSection, "X", Location.X);
 				pf.WriteValue(stSection, "Y", Location.Y);
 				pf.WriteValue(stSection, "Width", Size.Width);

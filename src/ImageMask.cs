@@ -54,7 +54,7 @@ namespace ClassLib
 
     public Rectangle[] RectangleElements = new Rectangle[ElementCount];
     public Bitmap[] BitmapElements = new Bitmap[ElementCount];
-    private bool[] HoverElements = new bool[32];
+    private bool[] HoverElements = new bool[ElementCount];
 
     public PropertyArray<bool> EnabledElements;
     public PropertyArray<bool> CheckedElements;

@@ -24,7 +24,7 @@ namespace ClassLib
 		private bool running;
 		private DateTime timeStart;
 
-		private const long OneSecond = 10000000;	// == (uint)TimeSpan.TicksPerSecond);
+		private const long OneSecond = TimeSpan.TicksPerSecond;
 
 		public TimerX()
 		{
