@@ -123,7 +123,7 @@ namespace ClassLib
       // Check if it is a known command.
       //
       if (mapCommands.ContainsKey(key))
-        fnCommand = (dgCommand)mapCommands[key];
+        fnCommand = mapCommands[key];
       else
         {
         //
@@ -135,7 +135,7 @@ namespace ClassLib
         // If so add it to the list of commands to improves performance
         //
         if (fnCommand != null)
-          mapCommands.Add(key, (dgCommand)fnCommand);
+          mapCommands.Add(key, fnCommand);
         }
       //
       // If unknown we return here.

@@ -290,7 +290,7 @@ namespace ClassLib
                 return true;
             }
             // This returns false if the folder already exists, even though nothing failed.
-            return false; ;
+            return false;
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace ClassLib
             values = Resource1.EnumTimeScale;
             // Entry 1 of EnumTimeScale means absolute time and entry 0 means relative time.
             // keyOk_Click maps them back the same way.
-            value = (trendData.m_bAbsTime == true) ? "1" : "0";
+            value = trendData.m_bAbsTime ? "1" : "0";
             AddConfigEntry(sec, key, values, ConvertX.Int32(value));
 
 
@@ -127,7 +127,7 @@ namespace ClassLib
             // Under 1 s the value is shown in ms, e.g. 250 gives "250 ms". Otherwise it is shown
             // in seconds to one decimal, rounding halves away from zero: 1500 gives "1.5 s" and
             // 1250 gives "1.3 s". The decimal separator follows the current culture.
-            return Math.Round(Math.Round((double)cycleTime_s, 1, MidpointRounding.AwayFromZero), 1).ToString() + " s";
+            return Math.Round(Math.Round(cycleTime_s, 1, MidpointRounding.AwayFromZero), 1).ToString() + " s";
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace ClassLib
         void AddDataEntry(string rowname, string name, bool visible, System.Drawing.Color colour, float min, float max)
         {
             // only allow to edit analog data
-            bool disable_edit = (rowname.IndexOf('d') == 0) ? true : false;
+            bool disable_edit = rowname.IndexOf('d') == 0;
             
             //Add a new row with the key
             DataGridViewRow r = dataGridView.AddRow(rowname);
@@ -238,7 +238,7 @@ namespace ClassLib
             // loads.
             trendData.m_iScaleLeft = configGridView.GetCellCombo("LeftScale", "Value") - 1;
             trendData.m_iScaleRight = configGridView.GetCellCombo("RightScale", "Value") - 1;
-            trendData.m_bAbsTime = (configGridView.GetCellCombo("TimeScale", "Value") == 1) ? true : false;
+            trendData.m_bAbsTime = configGridView.GetCellCombo("TimeScale", "Value") == 1;
 
             //----------------------------------------------
             //Get dataGridView

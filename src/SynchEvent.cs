@@ -15,7 +15,7 @@ namespace ClassLib
 		public bool Create(bool ManualReset, bool InitialState, string Name)
 		{
 			this.name = Name;
-			hEvent = Win32.CreateEvent((IntPtr)0, ManualReset, InitialState, Name);
+			hEvent = Win32.CreateEvent(IntPtr.Zero, ManualReset, InitialState, Name);
 			return (hEvent != IntPtr.Zero);
 		}
 		// Open Event

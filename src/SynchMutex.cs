@@ -12,7 +12,7 @@ namespace ClassLib
 		// Create mutex
 		public bool Create(bool InitialOwner, string Name)
 		{
-			hMutex = Win32.CreateMutex((IntPtr)0, InitialOwner, Name);
+			hMutex = Win32.CreateMutex(IntPtr.Zero, InitialOwner, Name);
 			return (hMutex != IntPtr.Zero);
 		}
 		// Open mutex

@@ -16,7 +16,7 @@ namespace ClassLib
 		{
 			// If the name already exists, the existing semaphore is opened and the counts given
 			// here are ignored.
-			hSemaphore = Win32.CreateSemaphore((IntPtr)0, InitialCount, MaximumCount, Name);
+			hSemaphore = Win32.CreateSemaphore(IntPtr.Zero, InitialCount, MaximumCount, Name);
 			return (hSemaphore != IntPtr.Zero);
 		}
 		// Open semaphore

@@ -547,13 +547,13 @@ namespace ClassLib
             // without their own check.
             if (fnSimTrendConfig != null)
             {
-                fnSimTrendConfig(m_iScaleLeft, m_iScaleRight, m_bAbsTime ? (int)1 : (int)0);
+                fnSimTrendConfig(m_iScaleLeft, m_iScaleRight, m_bAbsTime ? 1 : 0);
 
                 for (int i = 0; i < c_iCountAnalog; i++)
                 {
                     fnSimTrendConfigAnalog(
                         i,
-                        m_bVisibleAnalog[i] ? (int)1 : (int)0,
+                        m_bVisibleAnalog[i] ? 1 : 0,
                         m_stNameAnalog[i],
                         ColorTranslator.ToWin32(m_tColorAnalog[i]),
                         m_fAnalogMin[i],
@@ -564,7 +564,7 @@ namespace ClassLib
                 {
                     fnSimTrendConfigDigital(
                         i,
-                        m_bVisibleDigital[i] ? (int)1 : (int)0,
+                        m_bVisibleDigital[i] ? 1 : 0,
                         m_stNameDigital[i],
                         ColorTranslator.ToWin32(m_tColorDigital[i]));
                 }
@@ -637,7 +637,7 @@ namespace ClassLib
                 m_stNameAnalog[i] = fnSimTrendGetAnalogName(i);
 
                 // Any non-zero value from the library counts as visible.
-                m_bVisibleAnalog[i] = (fnSimTrendGetAnalogVisible(i) == 0) ? false : true;
+                m_bVisibleAnalog[i] = fnSimTrendGetAnalogVisible(i) != 0;
 
                 m_fAnalogMin[i] = fnSimTrendGetAnalogMin(i);
 
@@ -657,7 +657,7 @@ namespace ClassLib
                     ((fnSimTrendGetDigitalColor(i) >> 16) & 0xFF)
                     );
                 m_stNameDigital[i] = fnSimTrendGetDigitalName(i);
-                m_bVisibleDigital[i] = (fnSimTrendGetDigitalVisible(i) == 0) ? false : true;
+                m_bVisibleDigital[i] = fnSimTrendGetDigitalVisible(i) != 0;
 
             }
         }

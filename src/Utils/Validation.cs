@@ -17,12 +17,12 @@ namespace ClassLib.Utils{
 			if (!IPAddress.TryParse(deviceIpAddress, out address) || address.AddressFamily != AddressFamily.InterNetwork)
 				return false;
 			
-			deviceIpAddress = Regex.Replace(deviceIpAddress.ToString(), "0*([0-9]+)", "${1}");;
+			deviceIpAddress = Regex.Replace(deviceIpAddress, "0*([0-9]+)", "${1}");
 			return true;
 		}
 		
 		public static bool IsLocalhostAddress(ref string deviceAddress){
-			return  (deviceAddress.Length <= MAX_LOCALHOST_ADDR) ? true : false;
+			return deviceAddress.Length <= MAX_LOCALHOST_ADDR;
 		}
 		
 		/// <summary>Maximum number to distinguish between localhost and weblink address</summary>
