@@ -104,8 +104,6 @@ namespace ClassLib
       {
       string FileName = Path.GetFileNameWithoutExtension(FilePath);
       string tempPath = Path.Combine(Path.GetDirectoryName(FilePath), FileName);
- 
-      string currentLanguage = CultureInfo.InstalledUICulture.TwoLetterISOLanguageName;
 
       using (StreamWriter objSW = File.CreateText(tempPath + ".csv"))
         {

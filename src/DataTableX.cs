@@ -145,8 +145,7 @@ namespace ClassLib
             }
             catch (Exception e)
             {
-                string err = string.Format("dataAdapter.Update");
-                ExceptionX.DisplayError(e, err);
+                ExceptionX.DisplayError(e, "dataAdapter.Update");
 
                 return false;
             }
@@ -193,8 +192,7 @@ namespace ClassLib
             }
             catch (Exception e)
             {
-                string err = string.Format("ExportCsv 2");
-                ExceptionX.DisplayError(e, err);
+                ExceptionX.DisplayError(e, "ExportCsv 2");
 
                 return null;
             }
@@ -346,8 +344,7 @@ namespace ClassLib
                         sb.AppendFormat(CultureInfo.InvariantCulture, "{0}", datarow.ItemArray[col]);
                 }
 
-                string stValues = string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table.TableName, columns.ToString(), sb.ToString());
-                values[row] = stValues;
+                values[row] = string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table.TableName, columns.ToString(), sb.ToString());
             }
 
             return values;

@@ -101,8 +101,7 @@ namespace ClassLib
             }
             catch (Exception e)
             {
-                string stBuf = string.Format("Close");
-                ExceptionX.DisplayError(e, stBuf);
+                ExceptionX.DisplayError(e, "Close");
             }
 
             if (connect != null)

@@ -67,15 +67,13 @@ namespace ClassLib
 		// read integer value
 		public int ReadValue(string section, string entry, int defaultValue)
 		{
-			int Value = Win32.GetPrivateProfileInt(section, entry, defaultValue, filename);
-			return Value;
+			return Win32.GetPrivateProfileInt(section, entry, defaultValue, filename);
 		}
 
 		// Read value
 		public string ReadValue(string section, string entry, string defaultValue)
 		{
-			string Value = Win32.GetPrivateProfileString(section, entry, defaultValue, filename);
-			return Value;
+			return Win32.GetPrivateProfileString(section, entry, defaultValue, filename);
 		}
 	} // Profile
 } // ClassLib

@@ -93,8 +93,7 @@ namespace ClassLib
 		public IntPtr GetPointer(int offset)
 		{
 			// The address is taken as 64 bits, so it is not cut on a 64-bit process.
-			IntPtr Result = (IntPtr)(data.ToInt64() + offset);
-			return Result;
+			return (IntPtr)(data.ToInt64() + offset);
 		}
 		public bool Write(byte[] data, int offset, int count)
 		{
