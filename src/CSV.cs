@@ -103,9 +103,9 @@ namespace ClassLib
     public static void WriteListContentToCSV(string FilePath, List<string> list)
       {
       string FileName = Path.GetFileNameWithoutExtension(FilePath);
-      string tempPath = Path.Combine(Path.GetDirectoryName(FilePath), FileName);
+      string pathWithoutExtension = Path.Combine(Path.GetDirectoryName(FilePath), FileName);
 
-      using (StreamWriter objSW = File.CreateText(tempPath + ".csv"))
+      using (StreamWriter objSW = File.CreateText(pathWithoutExtension + ".csv"))
         {
         string output = string.Join("\n", list.ToArray());
         // write data into a file

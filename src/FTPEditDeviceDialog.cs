@@ -206,7 +206,7 @@ namespace ClassLib
                     }
                     else
                     {
-                        if (!(this.CreateDeviceDirecotry(newDeviceDir)))
+                        if (!(this.CreateDeviceDirectory(newDeviceDir)))
                         {
                             // This message replaces any earlier messages rather than appending to
                             // them.
@@ -282,7 +282,7 @@ namespace ClassLib
         /// </summary>
         /// <param name="newDeviceDir">Pfad zum zu speichernden Devicenamen</param>
         /// <returns>true/false wenn das erstellen erfolgreich war</returns>
-        private Boolean CreateDeviceDirecotry(String newDeviceDir)
+        private Boolean CreateDeviceDirectory(String newDeviceDir)
         {
             if (!DeviceDirectoryExists(newDeviceDir))
             {

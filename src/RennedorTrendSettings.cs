@@ -50,7 +50,7 @@ namespace ClassLib
             sec = "Cycle"; key = Resource1.SettingsCycle;
             // This combo has a single entry with index 0, which only displays the current cycle,
             // or "---" when it is 0.
-            values = "0~" + (trendData.m_iCylce == 0 ? "---" : convertCycleTime(trendData.m_iCylce));
+            values = "0~" + (trendData.m_iCycle == 0 ? "---" : convertCycleTime(trendData.m_iCycle));
             value = "0";
             AddConfigEntry(sec, key, values, ConvertX.Int32(value));
 
@@ -118,12 +118,12 @@ namespace ClassLib
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
         }
 
-        string convertCycleTime(int m_iCylce)
+        string convertCycleTime(int cycle)
         {
-            float cycleTime_s = m_iCylce / 1000.0F;
+            float cycleTime_s = cycle / 1000.0F;
 
             if (cycleTime_s < 1.0F && cycleTime_s > 0.0F)
-                return m_iCylce.ToString() + " ms";
+                return cycle.ToString() + " ms";
             // Under 1 s the value is shown in ms, e.g. 250 gives "250 ms". Otherwise it is shown
             // in seconds to one decimal, rounding halves away from zero: 1500 gives "1.5 s" and
             // 1250 gives "1.3 s". The decimal separator follows the current culture.

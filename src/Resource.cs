@@ -8,7 +8,7 @@ namespace ClassLib
 {
 	public class Resource
 	{
-		Assembly ass;
+		Assembly assembly;
 		ResourceManager rm;
 		string fileNameLast;
 		string resourceNameLast;
@@ -20,7 +20,7 @@ namespace ClassLib
 
 			try {
 				if(File.Exists(fileName)) {
-					ass = Assembly.LoadFrom(fileName);
+					assembly = Assembly.LoadFrom(fileName);
 				}
 				else {
 					return false;
@@ -31,12 +31,12 @@ namespace ClassLib
 				return false;
 			}
 
-			if(ass == null) return false;
+			if(assembly == null) return false;
 
 			// Forces every type to load; a failure here throws out of Load and is not caught.
-			ass.GetTypes();
+			assembly.GetTypes();
 
-			rm = new ResourceManager(resourceName, ass);
+			rm = new ResourceManager(resourceName, assembly);
 			fileNameLast = fileName;
 			resourceNameLast = resourceName;
 			return true;

@@ -254,7 +254,7 @@ namespace ClassLib
             // cleared whatever the reset returns.
             if (0x01 == tMemory.fnSimTrendReset())
             {
-                tMemory.resetSimTrendMemonry();
+                tMemory.resetSimTrendMemory();
                 // Clear session manager
                 currentUserSession.LocalDeviceName = "";
                 tMemory.m_stName = "";
@@ -517,10 +517,10 @@ namespace ClassLib
 
         private void OpenFileHandle(string LoggerFilePath)
         {
-            string fileExtenstion = Path.GetExtension(LoggerFilePath);
+            string fileExtension = Path.GetExtension(LoggerFilePath);
             // Extensions are compared case-sensitively. Any other extension opens nothing but
             // still sets the window title.
-            if (fileExtenstion.Equals(".csv") || fileExtenstion.Equals(".lbi"))
+            if (fileExtension.Equals(".csv") || fileExtension.Equals(".lbi"))
             {   
                 // Save the file
                 this.lastOpenFile = LoggerFilePath;
@@ -528,7 +528,7 @@ namespace ClassLib
                 // Export                 
                 RennedorLanguage.TranslateAndExportFile(lastOpenFile);
             }
-            if (fileExtenstion.Equals(".txt"))
+            if (fileExtension.Equals(".txt"))
             {
                 ShowText(LoggerFilePath);
             }

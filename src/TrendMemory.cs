@@ -126,10 +126,10 @@ namespace ClassLib
         public delegate int dgSimTrendRefresh ();
         public dgSimTrendRefresh fnSimTrendRefresh;
 
-        public delegate int dgfnSimTrendGetSamples ();
-        public dgfnSimTrendGetSamples fnSimTrendGetSamples;
-        public delegate int dgfnSimTrendGetCycle();
-        public dgfnSimTrendGetCycle fnSimTrendGetCycle;
+        public delegate int dgSimTrendGetSamples ();
+        public dgSimTrendGetSamples fnSimTrendGetSamples;
+        public delegate int dgSimTrendGetCycle();
+        public dgSimTrendGetCycle fnSimTrendGetCycle;
 
         /// <summary>
         /// These are the sampling cycle times that can be selected, in ascending order. Stored
@@ -149,7 +149,7 @@ namespace ClassLib
 
         #endregion
 
-        #region Varables
+        #region Variables
 
         /// <summary>
         /// Fixed number of analog slots. Every per-channel array and loop depends on this value.
@@ -204,7 +204,7 @@ namespace ClassLib
 
         public int m_iSamples;
 
-        public int m_iCylce;
+        public int m_iCycle;
 
         public string m_stName;
 
@@ -220,7 +220,7 @@ namespace ClassLib
         /// </summary>
         public TrendMemory()
         {
-            resetSimTrendMemonry();
+            resetSimTrendMemory();
         }
 
         #endregion Construction
@@ -229,7 +229,7 @@ namespace ClassLib
 
 
         /// <summary>
-        /// Copy constructor. It starts from the field initialisers, not from resetSimTrendMemonry,
+        /// Copy constructor. It starts from the field initialisers, not from resetSimTrendMemory,
         /// and copies settings and delegates from the source.
         /// </summary>
         public TrendMemory(TrendMemory trendMemory)
@@ -334,7 +334,7 @@ namespace ClassLib
             // Samples and cycle read back by GetSettings are carried over, unlike in the copy
             // constructor.
             trendMemory.m_iSamples = this.m_iSamples;
-            trendMemory.m_iCylce = this.m_iCylce;
+            trendMemory.m_iCycle = this.m_iCycle;
                      
 
             for (int i = 0; i < c_iCountAnalog; i++)
@@ -453,8 +453,8 @@ namespace ClassLib
             fnSimTrendGetDigitalVisible = dll.ProcAddress(typeof(dgSimTrendGetDigitalVisible), "SimTrendGetDigitalVisible") as dgSimTrendGetDigitalVisible;
             fnSimTrendGetDigitalName = dll.ProcAddress(typeof(dgSimTrendGetDigitalName), "SimTrendGetDigitalName") as dgSimTrendGetDigitalName;
             fnSimTrendRefresh = dll.ProcAddress(typeof(dgSimTrendRefresh), "SimTrendRefresh") as dgSimTrendRefresh;
-            fnSimTrendGetSamples = dll.ProcAddress(typeof(dgfnSimTrendGetSamples), "SimTrendGetSamples") as dgfnSimTrendGetSamples;
-            fnSimTrendGetCycle = dll.ProcAddress(typeof(dgfnSimTrendGetCycle), "SimTrendGetCycle") as dgfnSimTrendGetCycle;
+            fnSimTrendGetSamples = dll.ProcAddress(typeof(dgSimTrendGetSamples), "SimTrendGetSamples") as dgSimTrendGetSamples;
+            fnSimTrendGetCycle = dll.ProcAddress(typeof(dgSimTrendGetCycle), "SimTrendGetCycle") as dgSimTrendGetCycle;
             fnSimTrendGetName = dll.ProcAddress(typeof(dgSimTrendGetName), "SimTrendGetName") as dgSimTrendGetName;
 
 
@@ -617,7 +617,7 @@ namespace ClassLib
             m_iChannelsAnalog = fnSimTrendGetChannelsAnalog();
             m_iChannelsDigital = fnSimTrendGetChannelsDigital();
             m_iSamples = fnSimTrendGetSamples();
-            m_iCylce = fnSimTrendGetCycle();
+            m_iCycle = fnSimTrendGetCycle();
             // The library writes the current analog values into the existing m_fAnalog array,
             // which holds 12 floats.
             fnSimTrendGetAnalog(m_fAnalog);
@@ -680,11 +680,11 @@ namespace ClassLib
         }
         #endregion calcCycleTimeIntern
 
-        #region resetSimTrendMemonry
+        #region resetSimTrendMemory
         /// <summary>
         /// Initialisiert Trenddaten
         /// </summary>
-        public void resetSimTrendMemonry(){
+        public void resetSimTrendMemory(){
 
                 m_tColorAnalog= new Color[c_iCountAnalog];
                 m_tColorDigital= new Color[c_iCountDigital];
@@ -704,7 +704,7 @@ namespace ClassLib
                 m_iChannelsDigital = 2;
                 m_iTrendInstance = 0;
                 m_iSamples = 0;
-                m_iCylce = 0;
+                m_iCycle = 0;
 
             // Each analog channel defaults to black, visible, a range of 0 to 300, and a one-based
             // name such as "Analog 1".
@@ -725,7 +725,7 @@ namespace ClassLib
                 m_bVisibleDigital[i] = true;
             }
         }
-        #endregion resetSimTrendMemonry
+        #endregion resetSimTrendMemory
 
     }
 }

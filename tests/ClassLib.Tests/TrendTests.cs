@@ -68,7 +68,7 @@ public class TrendMemoryTests
 
         Assert.Equal("Test logger", memory.m_stName);
         Assert.Equal(3, memory.m_iSamples);
-        Assert.Equal(1000, memory.m_iCylce);
+        Assert.Equal(1000, memory.m_iCycle);
         Assert.Equal(3, memory.m_iChannelsAnalog);
         Assert.Equal(2, memory.m_iChannelsDigital);
         Assert.Equal("Analog 1", memory.m_stNameAnalog[0]);
