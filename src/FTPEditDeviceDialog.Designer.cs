@@ -26,104 +26,104 @@ namespace ClassLib
 
         private void InitializeComponent()
         {
-            this.FTPConnectionDialogButtonOK = new System.Windows.Forms.Button();
-            this.FTPConnectionDialogButtonCancel = new System.Windows.Forms.Button();
-            this.FTPConnectionDialogTextFieldUsername = new System.Windows.Forms.TextBox();
-            this.FTPConnectionDialogLabelDeviceAddress = new System.Windows.Forms.Label();
-            this.FTPConnectionDialogLabelUsername = new System.Windows.Forms.Label();
-            this.FTPConnectionDialogTextFieldIPAddress = new System.Windows.Forms.TextBox();
-            this.FTPConnectionDialogLabelDescription = new System.Windows.Forms.Label();
-            this.FTPConnectionDialogTextFieldDescription = new System.Windows.Forms.TextBox();
-            this.FTPConnectionDialogLabelDeviceName = new System.Windows.Forms.Label();
-            this.FTPConnectionDialogTextFieldDeviceName = new System.Windows.Forms.TextBox();
+            this.FTPEditDeviceDialogButtonOK = new System.Windows.Forms.Button();
+            this.FTPEditDeviceDialogButtonCancel = new System.Windows.Forms.Button();
+            this.FTPEditDeviceDialogTextFieldUsername = new System.Windows.Forms.TextBox();
+            this.FTPEditDeviceDialogLabelDeviceAddress = new System.Windows.Forms.Label();
+            this.FTPEditDeviceDialogLabelUsername = new System.Windows.Forms.Label();
+            this.FTPEditDeviceDialogTextFieldIPAddress = new System.Windows.Forms.TextBox();
+            this.FTPEditDeviceDialogLabelDescription = new System.Windows.Forms.Label();
+            this.FTPEditDeviceDialogTextFieldDescription = new System.Windows.Forms.TextBox();
+            this.FTPEditDeviceDialogLabelDeviceName = new System.Windows.Forms.Label();
+            this.FTPEditDeviceDialogTextFieldDeviceName = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
-            // FTPConnectionDialogButtonOK
+            // FTPEditDeviceDialogButtonOK
             // 
-            this.FTPConnectionDialogButtonOK.Location = new System.Drawing.Point(260, 280);
-            this.FTPConnectionDialogButtonOK.Name = "FTPConnectionDialogButtonOK";
-            this.FTPConnectionDialogButtonOK.Size = new System.Drawing.Size(75, 23);
-            this.FTPConnectionDialogButtonOK.TabIndex = 4;
-            this.FTPConnectionDialogButtonOK.Text = "Ok";
-            this.FTPConnectionDialogButtonOK.UseVisualStyleBackColor = true;
-            this.FTPConnectionDialogButtonOK.Click += new System.EventHandler(this.FTPConnectionDialogButtonOK_Click);
+            this.FTPEditDeviceDialogButtonOK.Location = new System.Drawing.Point(260, 280);
+            this.FTPEditDeviceDialogButtonOK.Name = "FTPEditDeviceDialogButtonOK";
+            this.FTPEditDeviceDialogButtonOK.Size = new System.Drawing.Size(75, 23);
+            this.FTPEditDeviceDialogButtonOK.TabIndex = 4;
+            this.FTPEditDeviceDialogButtonOK.Text = "Ok";
+            this.FTPEditDeviceDialogButtonOK.UseVisualStyleBackColor = true;
+            this.FTPEditDeviceDialogButtonOK.Click += new System.EventHandler(this.FTPEditDeviceDialogButtonOK_Click);
             // 
-            // FTPConnectionDialogButtonCancel
+            // FTPEditDeviceDialogButtonCancel
             // 
-            this.FTPConnectionDialogButtonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.FTPConnectionDialogButtonCancel.Location = new System.Drawing.Point(349, 280);
-            this.FTPConnectionDialogButtonCancel.Name = "FTPConnectionDialogButtonCancel";
-            this.FTPConnectionDialogButtonCancel.Size = new System.Drawing.Size(75, 23);
-            this.FTPConnectionDialogButtonCancel.TabIndex = 5;
-            this.FTPConnectionDialogButtonCancel.Text = "Cancel";
-            this.FTPConnectionDialogButtonCancel.UseVisualStyleBackColor = true;
+            this.FTPEditDeviceDialogButtonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.FTPEditDeviceDialogButtonCancel.Location = new System.Drawing.Point(349, 280);
+            this.FTPEditDeviceDialogButtonCancel.Name = "FTPEditDeviceDialogButtonCancel";
+            this.FTPEditDeviceDialogButtonCancel.Size = new System.Drawing.Size(75, 23);
+            this.FTPEditDeviceDialogButtonCancel.TabIndex = 5;
+            this.FTPEditDeviceDialogButtonCancel.Text = "Cancel";
+            this.FTPEditDeviceDialogButtonCancel.UseVisualStyleBackColor = true;
             // 
-            // FTPConnectionDialogTextFieldUsername
+            // FTPEditDeviceDialogTextFieldUsername
             // 
-            this.FTPConnectionDialogTextFieldUsername.Location = new System.Drawing.Point(131, 83);
-            this.FTPConnectionDialogTextFieldUsername.Name = "FTPConnectionDialogTextFieldUsername";
-            this.FTPConnectionDialogTextFieldUsername.Size = new System.Drawing.Size(100, 20);
-            this.FTPConnectionDialogTextFieldUsername.TabIndex = 2;
-            this.FTPConnectionDialogTextFieldUsername.KeyUp += new System.Windows.Forms.KeyEventHandler(this.FTPConnectionDialogTextFieldUsername_KeyUp);
+            this.FTPEditDeviceDialogTextFieldUsername.Location = new System.Drawing.Point(131, 83);
+            this.FTPEditDeviceDialogTextFieldUsername.Name = "FTPEditDeviceDialogTextFieldUsername";
+            this.FTPEditDeviceDialogTextFieldUsername.Size = new System.Drawing.Size(100, 20);
+            this.FTPEditDeviceDialogTextFieldUsername.TabIndex = 2;
+            this.FTPEditDeviceDialogTextFieldUsername.KeyUp += new System.Windows.Forms.KeyEventHandler(this.FTPEditDeviceDialogTextFieldUsername_KeyUp);
             // 
-            // FTPConnectionDialogLabelDeviceAddress
+            // FTPEditDeviceDialogLabelDeviceAddress
             // 
-            this.FTPConnectionDialogLabelDeviceAddress.AutoSize = true;
-            this.FTPConnectionDialogLabelDeviceAddress.Location = new System.Drawing.Point(14, 50);
-            this.FTPConnectionDialogLabelDeviceAddress.Name = "FTPConnectionDialogLabelDeviceAddress";
-            this.FTPConnectionDialogLabelDeviceAddress.Size = new System.Drawing.Size(82, 13);
-            this.FTPConnectionDialogLabelDeviceAddress.TabIndex = 5;
-            this.FTPConnectionDialogLabelDeviceAddress.Text = "Device Address";
+            this.FTPEditDeviceDialogLabelDeviceAddress.AutoSize = true;
+            this.FTPEditDeviceDialogLabelDeviceAddress.Location = new System.Drawing.Point(14, 50);
+            this.FTPEditDeviceDialogLabelDeviceAddress.Name = "FTPEditDeviceDialogLabelDeviceAddress";
+            this.FTPEditDeviceDialogLabelDeviceAddress.Size = new System.Drawing.Size(82, 13);
+            this.FTPEditDeviceDialogLabelDeviceAddress.TabIndex = 5;
+            this.FTPEditDeviceDialogLabelDeviceAddress.Text = "Device Address";
             // 
-            // FTPConnectionDialogLabelUsername
+            // FTPEditDeviceDialogLabelUsername
             // 
-            this.FTPConnectionDialogLabelUsername.AutoSize = true;
-            this.FTPConnectionDialogLabelUsername.Location = new System.Drawing.Point(14, 86);
-            this.FTPConnectionDialogLabelUsername.Name = "FTPConnectionDialogLabelUsername";
-            this.FTPConnectionDialogLabelUsername.Size = new System.Drawing.Size(55, 13);
-            this.FTPConnectionDialogLabelUsername.TabIndex = 6;
-            this.FTPConnectionDialogLabelUsername.Text = "Username";
+            this.FTPEditDeviceDialogLabelUsername.AutoSize = true;
+            this.FTPEditDeviceDialogLabelUsername.Location = new System.Drawing.Point(14, 86);
+            this.FTPEditDeviceDialogLabelUsername.Name = "FTPEditDeviceDialogLabelUsername";
+            this.FTPEditDeviceDialogLabelUsername.Size = new System.Drawing.Size(55, 13);
+            this.FTPEditDeviceDialogLabelUsername.TabIndex = 6;
+            this.FTPEditDeviceDialogLabelUsername.Text = "Username";
             // 
-            // FTPConnectionDialogTextFieldIPAddress
+            // FTPEditDeviceDialogTextFieldIPAddress
             // 
-            this.FTPConnectionDialogTextFieldIPAddress.Location = new System.Drawing.Point(131, 50);
-            this.FTPConnectionDialogTextFieldIPAddress.Name = "FTPConnectionDialogTextFieldIPAddress";
-            this.FTPConnectionDialogTextFieldIPAddress.Size = new System.Drawing.Size(100, 20);
-            this.FTPConnectionDialogTextFieldIPAddress.TabIndex = 1;
+            this.FTPEditDeviceDialogTextFieldIPAddress.Location = new System.Drawing.Point(131, 50);
+            this.FTPEditDeviceDialogTextFieldIPAddress.Name = "FTPEditDeviceDialogTextFieldIPAddress";
+            this.FTPEditDeviceDialogTextFieldIPAddress.Size = new System.Drawing.Size(100, 20);
+            this.FTPEditDeviceDialogTextFieldIPAddress.TabIndex = 1;
             // 
-            // FTPConnectionDialogLabelDescription
+            // FTPEditDeviceDialogLabelDescription
             // 
-            this.FTPConnectionDialogLabelDescription.AutoSize = true;
-            this.FTPConnectionDialogLabelDescription.Location = new System.Drawing.Point(14, 123);
-            this.FTPConnectionDialogLabelDescription.Name = "FTPConnectionDialogLabelDescription";
-            this.FTPConnectionDialogLabelDescription.Size = new System.Drawing.Size(106, 13);
-            this.FTPConnectionDialogLabelDescription.TabIndex = 9;
-            this.FTPConnectionDialogLabelDescription.Text = "Description (optional)";
+            this.FTPEditDeviceDialogLabelDescription.AutoSize = true;
+            this.FTPEditDeviceDialogLabelDescription.Location = new System.Drawing.Point(14, 123);
+            this.FTPEditDeviceDialogLabelDescription.Name = "FTPEditDeviceDialogLabelDescription";
+            this.FTPEditDeviceDialogLabelDescription.Size = new System.Drawing.Size(106, 13);
+            this.FTPEditDeviceDialogLabelDescription.TabIndex = 9;
+            this.FTPEditDeviceDialogLabelDescription.Text = "Description (optional)";
             // 
-            // FTPConnectionDialogTextFieldDescription
+            // FTPEditDeviceDialogTextFieldDescription
             // 
-            this.FTPConnectionDialogTextFieldDescription.Location = new System.Drawing.Point(131, 120);
-            this.FTPConnectionDialogTextFieldDescription.Multiline = true;
-            this.FTPConnectionDialogTextFieldDescription.Name = "FTPConnectionDialogTextFieldDescription";
-            this.FTPConnectionDialogTextFieldDescription.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.FTPConnectionDialogTextFieldDescription.Size = new System.Drawing.Size(293, 154);
-            this.FTPConnectionDialogTextFieldDescription.TabIndex = 3;
+            this.FTPEditDeviceDialogTextFieldDescription.Location = new System.Drawing.Point(131, 120);
+            this.FTPEditDeviceDialogTextFieldDescription.Multiline = true;
+            this.FTPEditDeviceDialogTextFieldDescription.Name = "FTPEditDeviceDialogTextFieldDescription";
+            this.FTPEditDeviceDialogTextFieldDescription.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.FTPEditDeviceDialogTextFieldDescription.Size = new System.Drawing.Size(293, 154);
+            this.FTPEditDeviceDialogTextFieldDescription.TabIndex = 3;
             // 
-            // FTPConnectionDialogLabelDeviceName
+            // FTPEditDeviceDialogLabelDeviceName
             // 
-            this.FTPConnectionDialogLabelDeviceName.AutoSize = true;
-            this.FTPConnectionDialogLabelDeviceName.Location = new System.Drawing.Point(14, 15);
-            this.FTPConnectionDialogLabelDeviceName.Name = "FTPConnectionDialogLabelDeviceName";
-            this.FTPConnectionDialogLabelDeviceName.Size = new System.Drawing.Size(72, 13);
-            this.FTPConnectionDialogLabelDeviceName.TabIndex = 11;
-            this.FTPConnectionDialogLabelDeviceName.Text = "Device Name";
+            this.FTPEditDeviceDialogLabelDeviceName.AutoSize = true;
+            this.FTPEditDeviceDialogLabelDeviceName.Location = new System.Drawing.Point(14, 15);
+            this.FTPEditDeviceDialogLabelDeviceName.Name = "FTPEditDeviceDialogLabelDeviceName";
+            this.FTPEditDeviceDialogLabelDeviceName.Size = new System.Drawing.Size(72, 13);
+            this.FTPEditDeviceDialogLabelDeviceName.TabIndex = 11;
+            this.FTPEditDeviceDialogLabelDeviceName.Text = "Device Name";
             // 
-            // FTPConnectionDialogTextFieldDeviceName
+            // FTPEditDeviceDialogTextFieldDeviceName
             // 
-            this.FTPConnectionDialogTextFieldDeviceName.Location = new System.Drawing.Point(131, 12);
-            this.FTPConnectionDialogTextFieldDeviceName.Name = "FTPConnectionDialogTextFieldDeviceName";
-            this.FTPConnectionDialogTextFieldDeviceName.Size = new System.Drawing.Size(100, 20);
-            this.FTPConnectionDialogTextFieldDeviceName.TabIndex = 0;
+            this.FTPEditDeviceDialogTextFieldDeviceName.Location = new System.Drawing.Point(131, 12);
+            this.FTPEditDeviceDialogTextFieldDeviceName.Name = "FTPEditDeviceDialogTextFieldDeviceName";
+            this.FTPEditDeviceDialogTextFieldDeviceName.Size = new System.Drawing.Size(100, 20);
+            this.FTPEditDeviceDialogTextFieldDeviceName.TabIndex = 0;
             // 
             // FTPEditDeviceDialog
             // 
@@ -131,16 +131,16 @@ namespace ClassLib
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(436, 314);
             this.ControlBox = false;
-            this.Controls.Add(this.FTPConnectionDialogTextFieldDeviceName);
-            this.Controls.Add(this.FTPConnectionDialogLabelDeviceName);
-            this.Controls.Add(this.FTPConnectionDialogTextFieldDescription);
-            this.Controls.Add(this.FTPConnectionDialogLabelDescription);
-            this.Controls.Add(this.FTPConnectionDialogTextFieldIPAddress);
-            this.Controls.Add(this.FTPConnectionDialogLabelUsername);
-            this.Controls.Add(this.FTPConnectionDialogLabelDeviceAddress);
-            this.Controls.Add(this.FTPConnectionDialogTextFieldUsername);
-            this.Controls.Add(this.FTPConnectionDialogButtonCancel);
-            this.Controls.Add(this.FTPConnectionDialogButtonOK);
+            this.Controls.Add(this.FTPEditDeviceDialogTextFieldDeviceName);
+            this.Controls.Add(this.FTPEditDeviceDialogLabelDeviceName);
+            this.Controls.Add(this.FTPEditDeviceDialogTextFieldDescription);
+            this.Controls.Add(this.FTPEditDeviceDialogLabelDescription);
+            this.Controls.Add(this.FTPEditDeviceDialogTextFieldIPAddress);
+            this.Controls.Add(this.FTPEditDeviceDialogLabelUsername);
+            this.Controls.Add(this.FTPEditDeviceDialogLabelDeviceAddress);
+            this.Controls.Add(this.FTPEditDeviceDialogTextFieldUsername);
+            this.Controls.Add(this.FTPEditDeviceDialogButtonCancel);
+            this.Controls.Add(this.FTPEditDeviceDialogButtonOK);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Name = "FTPEditDeviceDialog";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
@@ -152,15 +152,15 @@ namespace ClassLib
 
         #endregion
 
-        private System.Windows.Forms.Button FTPConnectionDialogButtonOK;
-        private System.Windows.Forms.Button FTPConnectionDialogButtonCancel;
-        private System.Windows.Forms.TextBox FTPConnectionDialogTextFieldUsername;
-        private System.Windows.Forms.Label FTPConnectionDialogLabelDeviceAddress;
-        private System.Windows.Forms.Label FTPConnectionDialogLabelUsername;
-        private System.Windows.Forms.TextBox FTPConnectionDialogTextFieldIPAddress;
-        private System.Windows.Forms.Label FTPConnectionDialogLabelDescription;
-        private System.Windows.Forms.TextBox FTPConnectionDialogTextFieldDescription;
-        private System.Windows.Forms.Label FTPConnectionDialogLabelDeviceName;
-        private System.Windows.Forms.TextBox FTPConnectionDialogTextFieldDeviceName;
+        private System.Windows.Forms.Button FTPEditDeviceDialogButtonOK;
+        private System.Windows.Forms.Button FTPEditDeviceDialogButtonCancel;
+        private System.Windows.Forms.TextBox FTPEditDeviceDialogTextFieldUsername;
+        private System.Windows.Forms.Label FTPEditDeviceDialogLabelDeviceAddress;
+        private System.Windows.Forms.Label FTPEditDeviceDialogLabelUsername;
+        private System.Windows.Forms.TextBox FTPEditDeviceDialogTextFieldIPAddress;
+        private System.Windows.Forms.Label FTPEditDeviceDialogLabelDescription;
+        private System.Windows.Forms.TextBox FTPEditDeviceDialogTextFieldDescription;
+        private System.Windows.Forms.Label FTPEditDeviceDialogLabelDeviceName;
+        private System.Windows.Forms.TextBox FTPEditDeviceDialogTextFieldDeviceName;
     }
 }

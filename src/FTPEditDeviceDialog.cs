@@ -21,10 +21,10 @@ namespace ClassLib
             InitializeComponent();
             // In this constructor all initial values are empty, so the add-mode check below
             // compares against empty fields.
-            this.FTPConnectionDialogTextFieldDeviceName.Text = InitialTextFieldDeviceName;
-            this.FTPConnectionDialogTextFieldIPAddress.Text = InitialTextFieldIPAddress;
-            this.FTPConnectionDialogTextFieldUsername.Text = InitialTextFieldUsername;
-            this.FTPConnectionDialogTextFieldDescription.Text = InitialTextFieldDescription;
+            this.FTPEditDeviceDialogTextFieldDeviceName.Text = InitialTextFieldDeviceName;
+            this.FTPEditDeviceDialogTextFieldIPAddress.Text = InitialTextFieldIPAddress;
+            this.FTPEditDeviceDialogTextFieldUsername.Text = InitialTextFieldUsername;
+            this.FTPEditDeviceDialogTextFieldDescription.Text = InitialTextFieldDescription;
 
             // The OK button state is recomputed on every idle pass instead of on each text change,
             // until the dialog is disposed.
@@ -44,23 +44,23 @@ namespace ClassLib
             Profile iniProfile = new Profile();
             iniProfile.filename = iniPath;
 
-            this.FTPConnectionDialogTextFieldDeviceName.Text = userSession.LocalDeviceName;
+            this.FTPEditDeviceDialogTextFieldDeviceName.Text = userSession.LocalDeviceName;
             this.InitialTextFieldDeviceName = userSession.LocalDeviceName;
 
-            this.FTPConnectionDialogTextFieldIPAddress.Text = userSession.DeviceAddress;
+            this.FTPEditDeviceDialogTextFieldIPAddress.Text = userSession.DeviceAddress;
             this.InitialTextFieldIPAddress = userSession.DeviceAddress;
 
-            this.FTPConnectionDialogTextFieldUsername.Text = userSession.Username;
+            this.FTPEditDeviceDialogTextFieldUsername.Text = userSession.Username;
             this.InitialTextFieldUsername = userSession.Username;
 
-            this.FTPConnectionDialogTextFieldDescription.Text = iniProfile.ReadValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_DESCRIPTION, "");
+            this.FTPEditDeviceDialogTextFieldDescription.Text = iniProfile.ReadValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_DESCRIPTION, "");
             // This undoes the encoding in CreateLogToolINI, which stores line breaks as " \n "
             // (space, backslash, n, space). The two replacements must stay in step. Any
             // description that already contains that literal sequence comes back as a line break.
-            this.FTPConnectionDialogTextFieldDescription.Text = this.FTPConnectionDialogTextFieldDescription.Text.Replace(" \\n ", Environment.NewLine);
+            this.FTPEditDeviceDialogTextFieldDescription.Text = this.FTPEditDeviceDialogTextFieldDescription.Text.Replace(" \\n ", Environment.NewLine);
             // This is read after the decoding above, so an unedited description compares equal in
             // the Idle check and does not enable OK.
-            this.InitialTextFieldDescription = this.FTPConnectionDialogTextFieldDescription.Text;
+            this.InitialTextFieldDescription = this.FTPEditDeviceDialogTextFieldDescription.Text;
 
             Application.Idle += new EventHandler(EnableButtonAtTextFieldEntrieChanged);
             TranslateGUIElements();
@@ -71,12 +71,12 @@ namespace ClassLib
         /// </summary>
         private void TranslateGUIElements()
         {
-            this.FTPConnectionDialogLabelDeviceName.Text = Resource1.IDS_TEXT_LABEL_DEVICE_NAME;
-            this.FTPConnectionDialogLabelDeviceAddress.Text = Resource1.IDS_TEXT_LABEL_DEVICE_ADDRESS;
-            this.FTPConnectionDialogLabelUsername.Text = Resource1.IDS_TEXT_LABEL_USERNAME;
-            this.FTPConnectionDialogLabelDescription.Text = Resource1.IDS_TEXT_LABEL_DESCRIPTION;
-            this.FTPConnectionDialogButtonOK.Text = Resource1.IDS_TEXT_BUTTON_OK;
-            this.FTPConnectionDialogButtonCancel.Text = Resource1.IDS_TEXT_BUTTON_CANCEL;
+            this.FTPEditDeviceDialogLabelDeviceName.Text = Resource1.IDS_TEXT_LABEL_DEVICE_NAME;
+            this.FTPEditDeviceDialogLabelDeviceAddress.Text = Resource1.IDS_TEXT_LABEL_DEVICE_ADDRESS;
+            this.FTPEditDeviceDialogLabelUsername.Text = Resource1.IDS_TEXT_LABEL_USERNAME;
+            this.FTPEditDeviceDialogLabelDescription.Text = Resource1.IDS_TEXT_LABEL_DESCRIPTION;
+            this.FTPEditDeviceDialogButtonOK.Text = Resource1.IDS_TEXT_BUTTON_OK;
+            this.FTPEditDeviceDialogButtonCancel.Text = Resource1.IDS_TEXT_BUTTON_CANCEL;
             this.Text = Resource1.IDS_TEXT_TITEL_DEVICE_SETTINGS;
         }
 
@@ -94,9 +94,9 @@ namespace ClassLib
                 // In add mode OK is enabled only when none of name, address and username still
                 // equals its initial value, so all three must be filled in. The description does
                 // not count.
-                if (!(FTPConnectionDialogTextFieldDeviceName.Text == InitialTextFieldDeviceName
-                        || FTPConnectionDialogTextFieldIPAddress.Text == InitialTextFieldIPAddress
-                        || FTPConnectionDialogTextFieldUsername.Text == InitialTextFieldUsername))
+                if (!(FTPEditDeviceDialogTextFieldDeviceName.Text == InitialTextFieldDeviceName
+                        || FTPEditDeviceDialogTextFieldIPAddress.Text == InitialTextFieldIPAddress
+                        || FTPEditDeviceDialogTextFieldUsername.Text == InitialTextFieldUsername))
                 {
                     enableOKButton = true;
                 }
@@ -105,16 +105,16 @@ namespace ClassLib
             {
                 // In edit mode a change to any one of the four fields, the description included,
                 // enables OK.
-                if (!(FTPConnectionDialogTextFieldDeviceName.Text == InitialTextFieldDeviceName
-                        && FTPConnectionDialogTextFieldIPAddress.Text == InitialTextFieldIPAddress
-                        && FTPConnectionDialogTextFieldUsername.Text == InitialTextFieldUsername
-                        && FTPConnectionDialogTextFieldDescription.Text == InitialTextFieldDescription))
+                if (!(FTPEditDeviceDialogTextFieldDeviceName.Text == InitialTextFieldDeviceName
+                        && FTPEditDeviceDialogTextFieldIPAddress.Text == InitialTextFieldIPAddress
+                        && FTPEditDeviceDialogTextFieldUsername.Text == InitialTextFieldUsername
+                        && FTPEditDeviceDialogTextFieldDescription.Text == InitialTextFieldDescription))
                 {
                     enableOKButton = true;
                 }
             }
 
-            FTPConnectionDialogButtonOK.Enabled = enableOKButton;
+            FTPEditDeviceDialogButtonOK.Enabled = enableOKButton;
         }
 
 
@@ -123,12 +123,12 @@ namespace ClassLib
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void FTPConnectionDialogButtonOK_Click(object sender, EventArgs e)
+        private void FTPEditDeviceDialogButtonOK_Click(object sender, EventArgs e)
         {
             // Check parameter
-            String deviceName = FTPConnectionDialogTextFieldDeviceName.Text;
-            String ipAddress = FTPConnectionDialogTextFieldIPAddress.Text;
-            String username = FTPConnectionDialogTextFieldUsername.Text;
+            String deviceName = FTPEditDeviceDialogTextFieldDeviceName.Text;
+            String ipAddress = FTPEditDeviceDialogTextFieldIPAddress.Text;
+            String username = FTPEditDeviceDialogTextFieldUsername.Text;
 
             String errorMessages = String.Empty;
 
@@ -152,7 +152,7 @@ namespace ClassLib
                 errorMessages += "\n- " + Resource1.IDS_MSG_INVALID_ADDRESS;
             }
             // Aktuelle Adresse im Control speichern
-            this.FTPConnectionDialogTextFieldIPAddress.Text = ipAddress;
+            this.FTPEditDeviceDialogTextFieldIPAddress.Text = ipAddress;
 
             // Username prüfen
             if (String.IsNullOrEmpty(username))
@@ -263,13 +263,13 @@ namespace ClassLib
             Profile iniProfile = new Profile();
             iniProfile.filename = iniPath;
             // Gerätename speichern
-            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_NAME, FTPConnectionDialogTextFieldDeviceName.Text);
+            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_NAME, FTPEditDeviceDialogTextFieldDeviceName.Text);
             // IP adresse speichern
-            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_ADDRESS, FTPConnectionDialogTextFieldIPAddress.Text);
+            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_ADDRESS, FTPEditDeviceDialogTextFieldIPAddress.Text);
             // Username speichern
-            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_USERNAME, FTPConnectionDialogTextFieldUsername.Text);
+            iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_USERNAME, FTPEditDeviceDialogTextFieldUsername.Text);
             // Description speichern, Zeilenumbrüche werden durch ein " \n " ersetzt
-            String description = FTPConnectionDialogTextFieldDescription.Text.Replace(System.Environment.NewLine, " \\n ");
+            String description = FTPEditDeviceDialogTextFieldDescription.Text.Replace(System.Environment.NewLine, " \\n ");
             // For example, "line1\r\nline2" is stored as "line1 \n line2". The constructor taking
             // a UserSession reverses this.
             iniProfile.WriteValue(Resource1.IDS_INI_SECTION_DEVICE, Resource1.IDS_INI_ENTRY_DESCRIPTION, description);
@@ -312,12 +312,12 @@ namespace ClassLib
             // Call this after construction. It overrides the mode set by the constructor, and the
             // Idle check then keeps OK disabled.
             this.dialogType = DialogType.info;
-            this.FTPConnectionDialogButtonOK.Hide();
-            this.FTPConnectionDialogButtonCancel.Text = Resource1.IDS_MSG_BUTTON_LABEL_CLOSE;
-            this.FTPConnectionDialogTextFieldDeviceName.ReadOnly = true;
-            this.FTPConnectionDialogTextFieldIPAddress.ReadOnly = true;
-            this.FTPConnectionDialogTextFieldUsername.ReadOnly = true;
-            this.FTPConnectionDialogTextFieldDescription.ReadOnly = true;
+            this.FTPEditDeviceDialogButtonOK.Hide();
+            this.FTPEditDeviceDialogButtonCancel.Text = Resource1.IDS_MSG_BUTTON_LABEL_CLOSE;
+            this.FTPEditDeviceDialogTextFieldDeviceName.ReadOnly = true;
+            this.FTPEditDeviceDialogTextFieldIPAddress.ReadOnly = true;
+            this.FTPEditDeviceDialogTextFieldUsername.ReadOnly = true;
+            this.FTPEditDeviceDialogTextFieldDescription.ReadOnly = true;
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace ClassLib
             // The constructor taking a UserSession already sets edit mode. This call also relabels
             // the OK button.
             this.dialogType = DialogType.edit;
-            this.FTPConnectionDialogButtonOK.Text = Resource1.IDS_MSG_BUTTON_LABEL_EDIT;
+            this.FTPEditDeviceDialogButtonOK.Text = Resource1.IDS_MSG_BUTTON_LABEL_EDIT;
         }
 
         /// <summary>
@@ -337,17 +337,17 @@ namespace ClassLib
         internal void BuildAddDialog()
         {
             this.dialogType = DialogType.add;
-            this.FTPConnectionDialogButtonOK.Text = Resource1.IDS_MSG_BUTTON_LABEL_ADD;
+            this.FTPEditDeviceDialogButtonOK.Text = Resource1.IDS_MSG_BUTTON_LABEL_ADD;
         }
 
-        private void FTPConnectionDialogTextFieldUsername_KeyUp(object sender, KeyEventArgs e)
+        private void FTPEditDeviceDialogTextFieldUsername_KeyUp(object sender, KeyEventArgs e)
         {
             // The information dialog has no OK, so Enter saves nothing there.
             if (e.KeyCode == Keys.Return && !dialogType.Equals(DialogType.info))
             {
                 // This calls the click handler directly, so pressing Enter runs the whole
                 // validation whether or not the OK button is enabled.
-                this.FTPConnectionDialogButtonOK_Click(sender, e);
+                this.FTPEditDeviceDialogButtonOK_Click(sender, e);
             }
         }
     }

@@ -16,16 +16,16 @@ public static class Device
 
     public static void Fill(FTPEditDeviceDialog dialog, string name, string address, string user, string description = "")
     {
-        UI.Find<TextBox>(dialog, "FTPConnectionDialogTextFieldDeviceName").Text = name;
-        UI.Find<TextBox>(dialog, "FTPConnectionDialogTextFieldIPAddress").Text = address;
-        UI.Find<TextBox>(dialog, "FTPConnectionDialogTextFieldUsername").Text = user;
-        UI.Find<TextBox>(dialog, "FTPConnectionDialogTextFieldDescription").Text = description;
+        UI.Find<TextBox>(dialog, "FTPEditDeviceDialogTextFieldDeviceName").Text = name;
+        UI.Find<TextBox>(dialog, "FTPEditDeviceDialogTextFieldIPAddress").Text = address;
+        UI.Find<TextBox>(dialog, "FTPEditDeviceDialogTextFieldUsername").Text = user;
+        UI.Find<TextBox>(dialog, "FTPEditDeviceDialogTextFieldDescription").Text = description;
     }
 
     /// <summary>Presses OK; returns the messages it shows.</summary>
     public static string[] Ok(FTPEditDeviceDialog dialog)
     {
-        return UI.Modal(() => UI.Call(dialog, "FTPConnectionDialogButtonOK_Click", null, EventArgs.Empty), UI.Close(DialogResult.OK)).ToArray();
+        return UI.Modal(() => UI.Call(dialog, "FTPEditDeviceDialogButtonOK_Click", null, EventArgs.Empty), UI.Close(DialogResult.OK)).ToArray();
     }
 
     /// <summary>Adds a device through the add dialog; returns its name.</summary>
@@ -146,7 +146,7 @@ public class FtpTests : IClassFixture<FtpServer>
             Form add = null;
             Button ok = null;
             UI.Modal(() => UI.Call(devices, "FTPDeviceDialogButtonAdd_Click", null, EventArgs.Empty),
-                f => { add = f; ok = UI.Find<Button>(f, "FTPConnectionDialogButtonOK"); f.DialogResult = DialogResult.Cancel; });
+                f => { add = f; ok = UI.Find<Button>(f, "FTPEditDeviceDialogButtonOK"); f.DialogResult = DialogResult.Cancel; });
             Assert.True(add.IsDisposed);
             ok.Enabled = true;
             UI.Pump(20);
@@ -163,15 +163,15 @@ public class FtpTests : IClassFixture<FtpServer>
         using (FTPEditDeviceDialog edit = new FTPEditDeviceDialog(new UserSession(server.Address, FtpServer.User, "", name)))
         {
             UI.Call(edit, "BuildEditDialog");
-            Assert.Equal(description, UI.Find<TextBox>(edit, "FTPConnectionDialogTextFieldDescription").Text);
-            UI.Find<TextBox>(edit, "FTPConnectionDialogTextFieldDeviceName").Text = renamed;
+            Assert.Equal(description, UI.Find<TextBox>(edit, "FTPEditDeviceDialogTextFieldDescription").Text);
+            UI.Find<TextBox>(edit, "FTPEditDeviceDialogTextFieldDeviceName").Text = renamed;
             Assert.Empty(Device.Ok(edit));
         }
         Assert.False(Directory.Exists(Device.Folder(name)));
         using (FTPEditDeviceDialog info = new FTPEditDeviceDialog(new UserSession(server.Address, FtpServer.User, "", renamed)))
         {
             UI.Call(info, "BuildInformationDialog");
-            TextBox text = UI.Find<TextBox>(info, "FTPConnectionDialogTextFieldDescription");
+            TextBox text = UI.Find<TextBox>(info, "FTPEditDeviceDialogTextFieldDescription");
             Assert.Equal(description, text.Text);
             Assert.True(text.ReadOnly);
         }
