@@ -305,7 +305,7 @@ namespace ClassLib
 
 
         /// <summary>
-        /// Öffnet EdittFTPDeviceDialog im Information-Modus (keine Daten können verändert werden)
+        /// Öffnet FTPEditDeviceDialog im Information-Modus (keine Daten können verändert werden)
         /// </summary>
         internal void BuildInformationDialog()
         {
@@ -321,7 +321,7 @@ namespace ClassLib
         }
 
         /// <summary>
-        /// Öffnet EdittFTPDeviceDialog im Bearbeiten-Modus (Daten können geändert werden)
+        /// Öffnet FTPEditDeviceDialog im Bearbeiten-Modus (Daten können geändert werden)
         /// </summary>
         internal void BuildEditDialog()
         {
@@ -332,7 +332,7 @@ namespace ClassLib
         }
 
         /// <summary>
-        /// Öffnet EdittFTPDeviceDialog im Hinzufügen-Modus (neues Geräte kann angelegt werden)
+        /// Öffnet FTPEditDeviceDialog im Hinzufügen-Modus (neues Geräte kann angelegt werden)
         /// </summary>
         internal void BuildAddDialog()
         {

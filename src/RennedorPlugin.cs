@@ -38,12 +38,12 @@ namespace ClassLib
 		{
 			// Uses the convention name.dll holding type name.ClassMain; a plugin whose Create call
 			// returns null is dropped.
-			IRennedorPlugin Pi = Load(name + ".dll", name + ".ClassMain");
-			if(Pi != null) {
-				if(Pi.Call("Create", new object[0]) == null) return null;
+			IRennedorPlugin plugin = Load(name + ".dll", name + ".ClassMain");
+			if(plugin != null) {
+				if(plugin.Call("Create", new object[0]) == null) return null;
 			}
 			Thread.Sleep(20);
-			return Pi;
+			return plugin;
 		}
 
 		
